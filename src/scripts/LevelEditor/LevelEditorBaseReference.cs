@@ -1,0 +1,10 @@
+using DG.Tweening;
+using UnityEngine;
+
+public class LevelEditorBaseReference : MonoBehaviour
+{
+    private void OnMouseDown()
+    {
+        LevelEditor.instance.UnSelect();
+    }
+}
