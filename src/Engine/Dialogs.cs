@@ -25,7 +25,7 @@ public static class Dialogs
         ShowDialog(_dialog.GetComponent<Dialog>());
     }
 
-    public static void ShowDialog(Dialog _dialog, float Delay = 0, ShowDialogEffect Effect = ShowDialogEffect.Fade)
+    public static void ShowDialog(Dialog _dialog, float Delay = 0, ShowDialogEffect effect = ShowDialogEffect.Fade)
     {
         LastSelectedGameObject = EventSystem.current.currentSelectedGameObject;
         if (!Modals.Contains(_dialog))
@@ -34,7 +34,7 @@ public static class Dialogs
             _dialog.gameObject.SetActive(true);
             _dialog.FocusOnShow?.Select();
             MasterAudio.PlaySound("sfx_show", 1f, null, Delay);
-            switch (Effect)
+            switch (effect)
             {
                 case ShowDialogEffect.Fade:
                     {

@@ -404,7 +404,7 @@ public class CardBoard : MonoBehaviour
         levelSave.FinishLoadingPreset();
         return true;
     }
-    public Card AddCard(CardPosition positon, CardType cardtype, int cardNumber, Naipe naipe, bool fliped, string obstacle,
+    public Card AddCard(CardPosition positon, CardType cardtype, int cardNumber, Naipe naipe, bool fliped = false, string obstacle = "",
         bool _Fixed = false, String charInCard = "")
     {
         var card = EditorMode ? ((GameObject) Instantiate(Resources.Load("prefabs/CardBoard/Card"))).GetComponent<Card>() :

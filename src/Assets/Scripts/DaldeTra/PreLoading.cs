@@ -25,11 +25,11 @@ public class PreLoading : MonoBehaviour
         CanvasGroup.DOFade(1, 1);
         StartCoroutine(StartLoading());
         
-        float musicVolume = PlayerPrefs.GetFloat("MusicVolume", 0.7f);
-        float soundVolume = PlayerPrefs.GetFloat("SfxVolume", 0.7f);
-
         PlayerPrefs.SetFloat("MusicVolume", Main.main.SaveData.MusicVolume);
         PlayerPrefs.SetFloat("SfxVolume", Main.main.SaveData.SfxVolume);
+
+        float musicVolume = PlayerPrefs.GetFloat("MusicVolume", 0.7f);
+        float soundVolume = PlayerPrefs.GetFloat("SfxVolume", 0.7f);
             
         Main.main.SetMusicVolume(musicVolume);
         Main.main.SetSFXVolume(soundVolume);

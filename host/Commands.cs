@@ -1,0 +1,196 @@
+// The host's commands, one a line: call, set, key, click, wait, screen, quit (see README).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+
+public static class Commands
+{
+    public static bool Execute(string line)
+    {
+        var words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0 || words[0].StartsWith("#"))
+        {
+            return true;
+        }
+
+        string rest = words.Length > 1 ? words[1] : "";
+        try
+        {
+            switch (words[0])
+            {
+                case "call":
+                    Call(rest);
+                    break;
+                case "set":
+                    Set(rest);
+                    break;
+                case "key":
+                    Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
+                    Engine.Step();
+                    break;
+                case "click":
+                    var xy = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    Engine.Click(Number(xy[0]), Number(xy[1]));
+                    Engine.Step();
+                    Engine.Step();
+                    break;
+                case "wait":
+                    Engine.Run(Number(rest));
+                    break;
+                case "screen":
+                    Console.Write(Screen());
+                    break;
+                case "quit":
+                    return false;
+                default:
+                    Console.WriteLine("Unknown command: " + words[0]);
+                    break;
+            }
+        }
+        catch (Exception e)
+        {
+            Console.WriteLine("Command failed: " + (e is TargetInvocationException ? e.InnerException : e).Message);
+        }
+
+        return true;
+    }
+
+    public static void Quit()
+    {
+        foreach (var root in Engine.Roots().ToList())
+        {
+            Engine.Send(root, "OnApplicationFocus", false);
+        }
+    }
+
+    static void Call(string text)
+    {
+        var parts = text.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+        var (type, name) = Member(parts[0]);
+        var args = parts.Length > 1 ? parts[1].Split(' ', StringSplitOptions.RemoveEmptyEntries) : new string[0];
+        var method = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
+            .First(m => m.Name == name && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length);
+        var parameters = method.GetParameters();
+        var values = parameters.Select((p, i) => i < args.Length ? Parse(args[i], p.ParameterType) : p.DefaultValue).ToArray();
+        method.Invoke(method.IsStatic ? null : Instance(type), values);
+    }
+
+    static void Set(string text)
+    {
+        var parts = text.Split(' ', 2);
+        var path = parts[0].Split('.');
+        var type = GameType(path[0]);
+        object target = Instance(type);
+        for (int i = 1; i < path.Length - 1; i++)
+        {
+            target = Get(target, path[i]);
+        }
+
+        var last = path[path.Length - 1];
+        var value = parts.Length > 1 ? parts[1] : "";
+        var field = target.GetType().GetField(last, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
+        if (field != null)
+        {
+            field.SetValue(target, Parse(value, field.FieldType));
+            return;
+        }
+
+        var property = target.GetType().GetProperty(last);
+        property.SetValue(target, Parse(value, property.PropertyType));
+    }
+
+    static object Get(object target, string name)
+    {
+        var field = target.GetType().GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
+        return field != null ? field.GetValue(target) : target.GetType().GetProperty(name).GetValue(target);
+    }
+
+    static (Type, string) Member(string text)
+    {
+        int dot = text.LastIndexOf('.');
+        return (GameType(text.Substring(0, dot)), text.Substring(dot + 1));
+    }
+
+    static Type GameType(string name)
+    {
+        return typeof(Main).Assembly.GetType(name) ?? typeof(GameObject).Assembly.GetTypes().First(t => t.Name == name);
+    }
+
+    static object Instance(Type type)
+    {
+        return Objects().Select(go => go.GetComponent(type)).FirstOrDefault(c => c != null)
+               ?? throw new InvalidOperationException("No loaded " + type.Name);
+    }
+
+    static IEnumerable<GameObject> Objects()
+    {
+        var all = Engine.Roots().SelectMany(root => root.GetComponentsInChildren<Transform>(true)).Select(t => t.gameObject).ToList();
+        return all.Where(go => go.activeInHierarchy).Concat(all.Where(go => !go.activeInHierarchy));
+    }
+
+    static object Parse(string text, Type type)
+    {
+        if (type == typeof(string))
+        {
+            return text;
+        }
+
+        if (type.IsEnum)
+        {
+            return Enum.Parse(type, text, true);
+        }
+
+        if (type == typeof(GameObject))
+        {
+            return Objects().First(go => go.name == text);
+        }
+
+        if (typeof(Component).IsAssignableFrom(type))
+        {
+            return Objects().First(go => go.name == text).GetComponent(type);
+        }
+
+        return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+    }
+
+    static float Number(string text)
+    {
+        return float.Parse(text, CultureInfo.InvariantCulture);
+    }
+
+    public static string Screen()
+    {
+        var text = new System.Text.StringBuilder();
+        foreach (var root in Engine.Roots())
+        {
+            Print(root.transform, 0, text);
+        }
+
+        return text.ToString();
+    }
+
+    static void Print(Transform t, int depth, System.Text.StringBuilder text)
+    {
+        if (!t.gameObject.activeSelf)
+        {
+            return;
+        }
+
+        var label = t.GetComponent<TMP_Text>();
+        text.Append(new string(' ', depth * 2)).Append(t.name);
+        if (label != null && label.enabled && label.text != "")
+        {
+            text.Append(": ").Append(label.text);
+        }
+
+        text.AppendLine();
+        for (int i = 0; i < t.childCount; i++)
+        {
+            Print(t.GetChild(i), depth + 1, text);
+        }
+    }
+}

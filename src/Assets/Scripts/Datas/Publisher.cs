@@ -1,0 +1,5 @@
+public enum Publisher
+{
+    GarriTix,
+    Steam
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class formMistake : MonoBehaviour
+{
+    public void Show()
+    {
+        Dialogs.ShowDialog(gameObject);
+    }
+}

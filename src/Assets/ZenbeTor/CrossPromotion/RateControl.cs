@@ -1,0 +1,7 @@
+public static class RateControl
+{
+    public static void ShowMoreGames()
+    {
+        LoadingScreen.LoadLevel("crosspromotion");
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ReturnEscapeEvent : MonoBehaviour
+{
+    public static bool EscapePressed;
+    public static bool OkPressed;
+}

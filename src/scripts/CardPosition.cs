@@ -1,0 +1,7 @@
+public enum CardPosition
+{
+    Deck,
+    Table,
+    DeckActive,
+    DeckPowerUps
+}

@@ -1,0 +1,26 @@
+public enum CardType
+{
+    Card,
+    CharacterCard,
+    CoinCard,
+    Joker,
+    Shuffle,
+    ExtraCards,
+    Undo,
+    CrystalBall,
+    Sword,
+    Cannon,
+    CardTwist,
+    ColorSwitch,
+    MagicWand,
+    Dynamite,
+    RocketLeft,
+    RocketRight,
+    RocketUp,
+    RocketDown,
+    Tesla,
+    Key,
+    Hammer,
+    Cima = Card,
+    Normal = Card
+}

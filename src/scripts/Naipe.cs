@@ -1,0 +1,7 @@
+public enum Naipe
+{
+    Club,
+    Diamond,
+    Heart,
+    Spade
+}
