@@ -164,7 +164,7 @@ public static class Commands
 
     public static string Screen()
     {
-        var text = new System.Text.StringBuilder();
+        var text = new System.Text.StringBuilder("Screen (" + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + "):\n");
         foreach (var root in Engine.Roots())
         {
             Print(root.transform, 0, text);

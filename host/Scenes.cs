@@ -28,6 +28,12 @@ public static class Scenes
         {
             var cemetery = Root<Cemetery>("Cemetery");
             cemetery.btCollection = Child<RectTransform>(Child<RectTransform>(cemetery.gameObject, "CollectionPanel").gameObject, "btCollection");
+            cemetery.ScrollRect = Child<ScrollRect>(cemetery.gameObject, "ScrollRect");
+            cemetery.ScrollRect.content = Child<RectTransform>(cemetery.ScrollRect.gameObject, "Content");
+            cemetery.FormBuyItem = Form<formBuyItem>(cemetery, "FormBuyItem");
+            cemetery.CemeteryDialog = Form<CemeteryDialog>(cemetery, "CemeteryDialog");
+            cemetery.CemeteryDialogNoChar = Form<CemeteryDialogNoChar>(cemetery, "CemeteryDialogNoChar");
+            cemetery.formLevels = Form<formLevels>(cemetery, "formLevels");
         });
         Engine.DefineScene("level", () =>
         {
@@ -62,6 +68,7 @@ public static class Scenes
             main.SpecialCardConfigList.Add(Resources.Load<SpecialCardConfig>("SpecialCards/" + Path.GetFileNameWithoutExtension(file)));
         }
 
+        main.formCardsCollection = Form<formCardsCollection>(main, "formCardsCollection");
         main.gameObject.AddComponent<MasterAudio>();
     }
 

@@ -1,0 +1,27 @@
+using Xunit;
+
+public class StartTests
+{
+    [Fact]
+    public void StartReachesTheMainMenuAndAsksForAPlayer()
+    {
+        var game = new HostRun();
+        var output = game.Run("wait 5\nscreen\nquit");
+
+        Assert.Contains("Save Folder : " + game.Home, output);
+        Assert.Contains("Build 1.0.0 10/12/2026 - Publisher: GarriTix", output);
+        var screen = HostRun.LastScreen(output);
+        Assert.Contains("MainMenu", screen);
+        Assert.Contains("formCreatePlayer", screen);
+        Assert.Contains("Welcome, Player!", screen);
+    }
+
+    [Fact]
+    public void PublisherSplashLeadsThroughTheSplashToTheMainMenu()
+    {
+        var output = new HostRun().Run("wait 2\nscreen\nwait 12\nscreen\nquit", "publishersplash");
+
+        Assert.Contains("PublisherSplash", output);
+        Assert.Contains("Screen (mainmenu)", HostRun.LastScreen(output));
+    }
+}
