@@ -38,7 +38,9 @@ public static class Scenes
         Engine.DefineScene("level", () =>
         {
             Root<Level>("Level");
-            Root<CardBoard>("CardBoard");
+            var cardBoard = Root<CardBoard>("CardBoard");
+            cardBoard.SpriteAtlas = new SpriteAtlas();
+            cardBoard.gameObject.AddComponent<Thinksquirrel.CShake.CameraShake>();
             Root<LevelBoosters>("LevelBoosters");
             Root<LevelHelp>("LevelHelp");
             Root<BoardTasks>("BoardTasks");
@@ -46,14 +48,75 @@ public static class Scenes
         });
         Engine.DefineScene("editor", () =>
         {
-            Root<LevelEditor>("LevelEditor");
-            Root<CardBoard>("CardBoard");
+            Root<LevelEditor>("LevelEditor").SpriteAtlas = new SpriteAtlas();
+            Root<CardBoard>("CardBoard").SpriteAtlas = new SpriteAtlas();
             Root<SelectionArea>("SelectionArea");
         });
         Engine.DefineScene("credits", () => Root<Credits>("Credits"));
         Engine.DefineScene("crosspromotion", () => Root<crosspromotion>("crosspromotion"));
         Engine.DefineScene("paywall", () => new GameObject("Paywall"));
         Engine.DefineScene("ending", () => Root<Ending>("Ending"));
+        DefinePrefabs();
+    }
+
+    // What the missing prefab files held: the components of each prefab the game loads or spawns from its pool.
+    static void DefinePrefabs()
+    {
+        Engine.DefinePrefab("Prefabs/CardBoard/Card", () =>
+        {
+            var card = Root<Card>("Card");
+            card.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(100, 140);
+            Engine.SetTag(card.gameObject, "Card");
+            return card.gameObject;
+        });
+        Engine.DefinePrefab("Prefabs/CardBoard/CardlabelZ", () => Root<TextMeshPro>("CardlabelZ").gameObject);
+        Engine.DefinePrefab("Prefabs/CardBoard/CardlabelFixed", () => Root<TextMeshPro>("CardlabelFixed").gameObject);
+        Engine.DefinePrefab("Prefabs/Task", () => Root<BoardTask>("Task").gameObject);
+        Engine.DefinePrefab("Prefabs/Editor/prefab_LoadLevelButton", () => Button<ButtonSaveLoad>("prefab_LoadLevelButton"));
+        Engine.DefinePrefab("Prefabs/Editor/prefab_SaveLevelButton", () => Button<ButtonSaveLoad>("prefab_SaveLevelButton"));
+        Engine.DefinePrefab("Prefabs/Editor/PresetButton", () => Button<PresetSaveLoad>("PresetButton"));
+        for (int i = 1; i <= 10; i++)
+        {
+            string name = "bk" + i;
+            Engine.DefinePrefab("Prefabs/Backgrounds/" + name, () => Root<SpriteRenderer>(name).gameObject);
+        }
+
+        Pooled<BombExplode>("ExplodeBomb", go => go.AddComponent<BoxCollider2D>());
+        Pooled<RocketExplode>("Rocket", go => go.AddComponent<BoxCollider2D>());
+        Pooled<CoinBonus>("CoinBonus");
+        Pooled<CoinBonusText>("CoinBonusText");
+        Pooled<DiamondBonusText>("DiamondBonusText");
+        Pooled<ScoreBonusText>("ScoreBonusText");
+        Pooled<CortaCarta>("CortaCarta");
+        Pooled<Fireball>("Fireball", go => go.AddComponent<SpriteRenderer>());
+        Pooled<CardExplode>("CardExplode");
+        Pooled<GoldDiamondUse>("GoldDiamondUse");
+        Pooled<Hammer>("HammerUse");
+        Pooled<KeyUnlock>("KeyUnlock");
+        Pooled<RootUnlock>("RootUnlock");
+        foreach (var effect in new[] { "BlackToRed", "RedToBlack", "BurnCard", "CannonSmoke", "rock_break", "rock_dust", "Smoke", "water_create", "water_dust" })
+        {
+            Pooled<ParticleSystem>(effect);
+        }
+    }
+
+    static void Pooled<T>(string name, System.Action<GameObject> more = null) where T : Component
+    {
+        Engine.DefinePrefab("Pool/" + name, () =>
+        {
+            var prefab = Root<T>(name).gameObject;
+            more?.Invoke(prefab);
+            return prefab;
+        });
+    }
+
+    static GameObject Button<T>(string name) where T : MonoBehaviour
+    {
+        var button = Root<T>(name);
+        button.gameObject.AddComponent<Image>();
+        Child<TextMeshProUGUI>(button.gameObject, "Label");
+        Child<Image>(button.gameObject, "Icon");
+        return button.gameObject;
     }
 
     static void MainObject()
@@ -89,7 +152,7 @@ public static class Scenes
         }
     }
 
-    static T Root<T>(string name) where T : MonoBehaviour
+    static T Root<T>(string name) where T : Component
     {
         return new GameObject(name).AddComponent<T>();
     }

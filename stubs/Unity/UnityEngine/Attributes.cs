@@ -11,8 +11,11 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
     public class HeaderAttribute : PropertyAttribute
     {
+        internal readonly string header;
+
         public HeaderAttribute(string header)
         {
+            this.header = header;
         }
     }
 

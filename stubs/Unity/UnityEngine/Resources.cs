@@ -87,6 +87,7 @@ namespace UnityEngine
                 {
                     ScriptableObject asset = (ScriptableObject)Activator.CreateInstance(assetType, true);
                     JsonUtility.FromJsonOverwrite(json, asset);
+                    SetSprites(json, asset);
                     return asset;
                 }
             }
@@ -95,6 +96,22 @@ namespace UnityEngine
                 return type == typeof(Sprite) ? new Sprite("") : new Texture2D(0, 0);
             }
             return new TextAsset(File.ReadAllBytes(file));
+        }
+
+        // A sprite field given by name in the asset's JSON gets a blank placeholder sprite of that name.
+        private static void SetSprites(string json, ScriptableObject asset)
+        {
+            using (JsonDocument document = JsonDocument.Parse(json))
+            {
+                foreach (JsonProperty member in document.RootElement.EnumerateObject())
+                {
+                    System.Reflection.FieldInfo field = asset.GetType().GetField(member.Name);
+                    if (field != null && field.FieldType == typeof(Sprite) && member.Value.ValueKind == JsonValueKind.String)
+                    {
+                        field.SetValue(asset, new Sprite(member.Value.GetString()));
+                    }
+                }
+            }
         }
 
         private static Type ScriptType(string json)

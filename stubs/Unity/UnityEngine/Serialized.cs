@@ -84,7 +84,7 @@ namespace UnityEngine
         {
             foreach (FieldInfo f in Fields(target.GetType()))
             {
-                if (f.GetValue(target) == null)
+                if (f.GetValue(target) == null && !(typeof(Object).IsAssignableFrom(f.FieldType) && IsRuntime(f)))
                 {
                     object value = Make(f.FieldType, f.Name, owner, made, prefabRoot, depth);
                     if (value != null)
@@ -93,6 +93,26 @@ namespace UnityEngine
                     }
                 }
             }
+        }
+
+        // The game's classes mark the state they set while running with a [Header("Runtime")] section; the scene file
+        // left the object references there empty.
+        private static bool IsRuntime(FieldInfo field)
+        {
+            string header = null;
+            foreach (FieldInfo f in field.DeclaringType.GetFields(Declared))
+            {
+                HeaderAttribute attribute = f.GetCustomAttribute<HeaderAttribute>();
+                if (attribute != null)
+                {
+                    header = attribute.header;
+                }
+                if (f == field)
+                {
+                    return header == "Runtime";
+                }
+            }
+            return false;
         }
 
         private static object Make(Type type, string name, GameObject owner, List<Component> made, GameObject prefabRoot, int depth)
