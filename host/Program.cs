@@ -7,6 +7,8 @@ public static class Program
 {
     public static int Main(string[] args)
     {
+        // The folder the game saves in (as on the player's machine, it is there before the game starts).
+        System.IO.Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify));
         Scenes.Define();
         Engine.LoadScene(args.Length > 0 ? args[0] : "main");
         string line;

@@ -12,7 +12,6 @@ namespace DG.Tweening
         static Tweens()
         {
             Engine.Tick += Update;
-            Engine.Reset += Clear;
         }
 
         internal static T Add<T>(T tween) where T : Tween
@@ -52,15 +51,6 @@ namespace DG.Tweening
                 }
             }
             all.RemoveAll(t => !t.active);
-        }
-
-        static void Clear()
-        {
-            foreach (Tween tween in all)
-            {
-                tween.active = false;
-            }
-            all.Clear();
         }
 
         internal static Tweener Float(object target, Func<float> get, Action<float> set, float end, float duration)

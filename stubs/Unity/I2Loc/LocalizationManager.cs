@@ -12,16 +12,6 @@ namespace I2.Loc
     {
         public static List<LanguageSourceData> Sources = new List<LanguageSourceData> { LanguageSourceData.FromTermsFile() };
 
-        static LocalizationManager()
-        {
-            Engine.Reset += () =>
-            {
-                CurrentLanguage = "English";
-                Sources.Clear();
-                Sources.Add(LanguageSourceData.FromTermsFile());
-            };
-        }
-
         public static string CurrentLanguage { get; set; } = "English";
 
         public static string GetTranslation(string Term, bool FixForRTL = true, int maxLineLengthForRTL = 0,

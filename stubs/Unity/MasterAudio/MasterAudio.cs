@@ -9,16 +9,6 @@ namespace DarkTonic.MasterAudio
     {
         private static readonly Dictionary<string, float> groupVolumes = new Dictionary<string, float>();
 
-        static MasterAudio()
-        {
-            Engine.Reset += () =>
-            {
-                MasterVolumeLevel = 1;
-                PlaylistMasterVolume = 1;
-                groupVolumes.Clear();
-            };
-        }
-
         public static bool IsWarming
         {
             get { return false; }

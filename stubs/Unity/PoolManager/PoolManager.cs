@@ -14,11 +14,6 @@ namespace PathologicalGames
     {
         private readonly Dictionary<string, SpawnPool> pools = new Dictionary<string, SpawnPool>();
 
-        internal SpawnPoolsDict()
-        {
-            Engine.Reset += () => pools.Clear();
-        }
-
         // A pool is made on first use and kept across scenes.
         public SpawnPool this[string key]
         {

@@ -61,7 +61,6 @@ namespace UnityEngine
         private static double fixedTime;
 
         internal static event Action Tick;
-        internal static event Action Reset;
 
         public static void DefineScene(string name, Action build)
         {
@@ -188,38 +187,6 @@ namespace UnityEngine
                 DestroyNow(obj);
             }
             Input.EndFrame();
-        }
-
-        public static void ResetAll()
-        {
-            foreach (GameObject go in all)
-            {
-                go.destroyed = true;
-                go.components.ForEach(c => c.destroyed = true);
-            }
-            all.Clear();
-            loaded.Clear();
-            active = null;
-            dontDestroy = null;
-            mode = Mode.Live;
-            building = null;
-            capture = null;
-            destroyQueue.Clear();
-            coroutines.Clear();
-            invokes.Clear();
-            sceneLoads.Clear();
-            startQueue.Clear();
-            touching.Clear();
-            pressed = null;
-            prefabs.Clear();
-            Resources.Clear();
-            frame = 0;
-            fixedSteps = 0;
-            time = 0;
-            fixedTime = 0;
-            Time.Clear();
-            Input.Clear();
-            Reset?.Invoke();
         }
 
         internal static GameObject FindPrefab(string nameOrPath)

@@ -85,17 +85,6 @@ namespace UnityEngine
             down.Clear();
             mouseDown = false;
         }
-
-        internal static void Clear()
-        {
-            pendingKeys.Clear();
-            pendingClick = null;
-            held.Clear();
-            down.Clear();
-            up.Clear();
-            mouseHeld = mouseDown = mouseUp = false;
-            mousePos = new Vector3(0, 0, 0);
-        }
     }
 
     public enum KeyCode

@@ -1,22 +1,9 @@
-// Stand-in for Unity (UnityEngine core): random numbers; UNITY_RANDOM_SEED (an integer) makes them repeatable.
-using System;
-
+// Stand-in for Unity (UnityEngine core): random numbers.
 namespace UnityEngine
 {
     public static class Random
     {
-        private static System.Random generator = Create();
-
-        static Random()
-        {
-            Engine.Reset += () => generator = Create();
-        }
-
-        private static System.Random Create()
-        {
-            string seed = Environment.GetEnvironmentVariable("UNITY_RANDOM_SEED");
-            return string.IsNullOrEmpty(seed) ? new System.Random() : new System.Random(int.Parse(seed));
-        }
+        private static readonly System.Random generator = new System.Random();
 
         public static float Range(float minInclusive, float maxInclusive)
         {

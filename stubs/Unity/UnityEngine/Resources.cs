@@ -45,11 +45,6 @@ namespace UnityEngine
             return asset != null && systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
         }
 
-        internal static void Clear()
-        {
-            cache.Clear();
-        }
-
         private static string FindFile(string path)
         {
             string dir = Path.Combine(AppContext.BaseDirectory, "Resources");

@@ -25,14 +25,5 @@ namespace UnityEngine
         }
 
         public static float timeScale { get; set; } = 1f;
-
-        internal static void Clear()
-        {
-            frameDelta = 0;
-            unscaledDeltaTime = 0;
-            inFixedStep = false;
-            fixedDelta = 0.02f;
-            timeScale = 1f;
-        }
     }
 }
