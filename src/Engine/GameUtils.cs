@@ -87,12 +87,12 @@ public static class GameUtils
 
     public static bool IsSpecialCard(CardType cardType)
     {
-        return cardType != CardType.Card && cardType != CardType.CoinCard;
+        return cardType == CardType.CharacterCard || (cardType >= CardType.Joker && cardType <= CardType.MagicWand);
     }
 
     public static bool IsSpecialCardOrCoinCard(CardType cardType)
     {
-        return cardType != CardType.Card;
+        return IsSpecialCard(cardType) || cardType == CardType.CoinCard;
     }
 
     public static string SecondsToTimeTextWithOutLabels(int seconds)
