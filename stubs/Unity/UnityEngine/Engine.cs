@@ -367,7 +367,7 @@ namespace UnityEngine
             dontDestroy.roots.Add(go.rectTransform);
         }
 
-        internal static Object FindLoaded(Type type, List<Component> extra)
+        internal static Object FindLoaded(Type type)
         {
             foreach (GameObject go in all)
             {
@@ -382,7 +382,7 @@ namespace UnityEngine
                     }
                 }
             }
-            return extra?.Find(c => type.IsInstanceOfType(c) && !c.destroyed);
+            return null;
         }
 
         internal static void Added(Component component)

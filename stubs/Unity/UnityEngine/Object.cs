@@ -83,7 +83,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            return (T)Engine.FindLoaded(typeof(T), null);
+            return (T)Engine.FindLoaded(typeof(T));
         }
 
         public static Object Instantiate(Object original)

@@ -75,18 +75,18 @@ namespace UnityEngine
             {
                 if (IsGameType(made[i].GetType()))
                 {
-                    FillFields(made[i], made[i].gameObject, made, prefabRoot, 0);
+                    FillFields(made[i], made[i].gameObject, prefabRoot, 0);
                 }
             }
         }
 
-        private static void FillFields(object target, GameObject owner, List<Component> made, GameObject prefabRoot, int depth)
+        private static void FillFields(object target, GameObject owner, GameObject prefabRoot, int depth)
         {
             foreach (FieldInfo f in Fields(target.GetType()))
             {
                 if (f.GetValue(target) == null && !(typeof(Object).IsAssignableFrom(f.FieldType) && IsRuntime(f)))
                 {
-                    object value = Make(f.FieldType, f.Name, owner, made, prefabRoot, depth);
+                    object value = Make(f.FieldType, f.Name, owner, prefabRoot, depth);
                     if (value != null)
                     {
                         f.SetValue(target, value);
@@ -115,7 +115,7 @@ namespace UnityEngine
             return false;
         }
 
-        private static object Make(Type type, string name, GameObject owner, List<Component> made, GameObject prefabRoot, int depth)
+        private static object Make(Type type, string name, GameObject owner, GameObject prefabRoot, int depth)
         {
             if (type == typeof(string))
             {
@@ -139,13 +139,13 @@ namespace UnityEngine
                 {
                     return Child(owner, name, true).AddComponent(type);
                 }
-                Object found = prefabRoot != null ? InTree(prefabRoot, type) : Engine.FindLoaded(type, null) ?? InParents(owner, type);
+                Object found = prefabRoot != null ? InTree(prefabRoot, type) : Engine.FindLoaded(type) ?? InParents(owner, type);
                 return found ?? Child(owner, name, false).AddComponent(type);
             }
             if (depth < MaxDepth && !typeof(Object).IsAssignableFrom(type) && IsPlainClass(type))
             {
                 object plain = Activator.CreateInstance(type, true);
-                FillFields(plain, owner, made, prefabRoot, depth + 1);
+                FillFields(plain, owner, prefabRoot, depth + 1);
                 return plain;
             }
             return null;
