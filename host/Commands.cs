@@ -170,7 +170,7 @@ public static class Commands
             Print(root.transform, 0, text);
         }
 
-        return text.ToString();
+        return text.AppendLine().ToString();
     }
 
     static void Print(Transform t, int depth, System.Text.StringBuilder text)

@@ -35,17 +35,7 @@ public static partial class Scenes
             cemetery.CemeteryDialogNoChar = Form<CemeteryDialogNoChar>(cemetery, "CemeteryDialogNoChar");
             cemetery.formLevels = Form<formLevels>(cemetery, "formLevels");
         });
-        Engine.DefineScene("level", () =>
-        {
-            Root<Level>("Level");
-            var cardBoard = Root<CardBoard>("CardBoard");
-            cardBoard.SpriteAtlas = new SpriteAtlas();
-            cardBoard.gameObject.AddComponent<Thinksquirrel.CShake.CameraShake>();
-            Root<LevelBoosters>("LevelBoosters");
-            Root<LevelHelp>("LevelHelp");
-            Root<BoardTasks>("BoardTasks");
-            Root<ScoreCombo>("ScoreCombo");
-        });
+        Engine.DefineScene("level", LevelScene);
         Engine.DefineScene("editor", () =>
         {
             Root<LevelEditor>("LevelEditor").SpriteAtlas = new SpriteAtlas();

@@ -33,7 +33,47 @@ public class HostRun
         return this;
     }
 
+    Process process;
+
     public string Run(string commands, string firstScene = "")
+    {
+        process ??= Start(firstScene);
+        Send(commands);
+        process.StandardInput.Close();
+        string output = process.StandardOutput.ReadToEnd();
+        process.WaitForExit();
+        process = null;
+        return output;
+    }
+
+    // Sends the commands and a `screen` to the running game (started if need be) and returns that screen, for a test
+    // that looks at the table before it clicks, as a player does.
+    public string Screen(string commands, string firstScene = "")
+    {
+        process ??= Start(firstScene);
+        Send(commands + "\nscreen");
+        var screen = new System.Text.StringBuilder();
+        string line;
+        while ((line = process.StandardOutput.ReadLine()) != null && !(line == "" && screen.Length > 0))
+        {
+            if (screen.Length > 0 || line.StartsWith("Screen ("))
+            {
+                screen.AppendLine(line);
+            }
+        }
+
+        return screen.ToString();
+    }
+
+    void Send(string commands)
+    {
+        foreach (var line in commands.Split('\n'))
+        {
+            process.StandardInput.WriteLine(line.Trim());
+        }
+    }
+
+    Process Start(string firstScene)
     {
         var start = new ProcessStartInfo("dotnet", $"\"{Path.Combine(app, "host.dll")}\" {firstScene}")
         {
@@ -49,16 +89,7 @@ public class HostRun
             start.Environment["UNITY_STREAMING_ASSETS"] = StreamingAssets;
         }
 
-        using var process = Process.Start(start);
-        foreach (var line in commands.Split('\n'))
-        {
-            process.StandardInput.WriteLine(line.Trim());
-        }
-
-        process.StandardInput.Close();
-        string output = process.StandardOutput.ReadToEnd();
-        process.WaitForExit();
-        return output;
+        return Process.Start(start);
     }
 
     // The last `screen` of a run: the active objects with their texts.

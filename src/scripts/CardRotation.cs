@@ -824,7 +824,7 @@ public class Card : MonoBehaviour
 		this.transform.localEulerAngles = OldRotation;
 	}
 
-	bool CombinaCom(Card card) {
+	public bool CombinaCom(Card card) {
 		return ((Info.CardType == CardType.Joker) || card.Info.CardNumber == Info.CardNumber - 1 || card.Info.CardNumber == Info.CardNumber + 1 || (card.CardNumber == 1 && Info.CardNumber == 13) || (card.CardNumber == 13 && Info.CardNumber == 1));
 	}
 

@@ -1,3 +1,6 @@
+using System.Collections;
+using System.Linq;
+using DG.Tweening;
 using TMPro;
 using UnityEngine;
 
@@ -22,6 +25,85 @@ public class Level : MonoBehaviour
     void Awake()
     {
         instance = this;
+    }
+
+    void Start()
+    {
+        CardBoard.instance.GameLevel = this;
+        Playing = true;
+        CardBoard.instance.Load(Main.main.Player.SaveData.ActiveLevel);
+        BoardTasks.instance.CreateTasks();
+        CardBoard.instance.FlyCardsFromDeck();
+        CardBoard.instance.ShowLevelStartMessage();
+        CardBoard.instance.Playing = true;
+    }
+
+    void Update()
+    {
+        var cardBoard = CardBoard.instance;
+        TotalCardsDeck.text = cardBoard.Deck.Count.ToString();
+        if (!Playing || !cardBoard.PlayingForMoreThanOneSecond() || cardBoard.Stats.PlusCardsAnimating > 0)
+            return;
+
+        if (cardBoard.Mesa.Count == 0)
+        {
+            NextRound();
+            return;
+        }
+
+        var semJogada = cardBoard.Deck.Count == 0 && cardBoard.DeckPowerUps.Count == 0 &&
+                        !cardBoard.Mesa.Any(c => c.gameObject.activeSelf && !c.HasCardOnTop && c.PodeCombinar() &&
+                                                 (c.Info.CardType != CardType.Card || (cardBoard.CartaDeckVirado() && cardBoard.CartaDeckVirado().CombinaCom(c))));
+        if (semJogada && !btEndTurn.gameObject.activeSelf)
+        {
+            btEndTurn.gameObject.SetActive(true);
+            btEndTurn.alpha = 0;
+            btEndTurn.DOFade(1, 0.5f);
+        }
+    }
+
+    void NextRound()
+    {
+        var cardBoard = CardBoard.instance;
+        var next = cardBoard.SubLevel == "" ? "b" : cardBoard.SubLevel == "b" ? "c" : "";
+        if (next != "" && cardBoard.Load(cardBoard.Level, next, false))
+        {
+            cardBoard.FlyCardsFromDeck();
+            cardBoard.ShowLevelStartMessage();
+            return;
+        }
+
+        cardBoard.Stats.LevelCompleted = true;
+        EndTurn();
+    }
+
+    public void EndTurn()
+    {
+        if (!Playing)
+            return;
+        Playing = false;
+        CardBoard.instance.Playing = false;
+        btEndTurn.gameObject.SetActive(false);
+        StartCoroutine(EndLevel());
+    }
+
+    IEnumerator EndLevel()
+    {
+        var cardBoard = CardBoard.instance;
+        var progress = Main.main.Player.ActiveLevelProgress();
+        cardBoard.Stats.NoMistakes = cardBoard.Stats.Mistakes == 0;
+        BoardTasks.instance.CheckTasks();
+        if (BoardTasks.instance.AllCompleted())
+        {
+            while (BoardTasks.instance.NeedWait())
+                yield return null;
+            Main.main.Player.NextLevel();
+            cardBoard.SavePowerUps();
+        }
+
+        progress.Played = true;
+        Main.main.Save();
+        LoadingScreen.LoadLevel(CardBoard.TestingFromEditor ? "editor" : "cemetery");
     }
 
     public bool Undo(Vector3 fromPos)
