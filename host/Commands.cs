@@ -1,4 +1,4 @@
-// The host's commands, one a line: call, set, key, click, wait, screen, quit (see README).
+// The host's commands, one a line: call, set, get, key, click, move, wait, screen, quit (see README).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -28,14 +28,26 @@ public static class Commands
                 case "set":
                     Set(rest);
                     break;
+                case "get":
+                    Console.WriteLine(rest + " = " + Get(rest));
+                    break;
                 case "key":
-                    Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
+                    foreach (var key in rest.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+                    {
+                        Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), key, true));
+                    }
+
                     Engine.Step();
                     break;
                 case "click":
                     var xy = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
                     Engine.Click(Number(xy[0]), Number(xy[1]));
                     Engine.Step();
+                    Engine.Step();
+                    break;
+                case "move":
+                    var to = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    Engine.MoveMouse(Number(to[0]), Number(to[1]));
                     Engine.Step();
                     break;
                 case "wait":
@@ -82,31 +94,44 @@ public static class Commands
     static void Set(string text)
     {
         var parts = text.Split(' ', 2);
-        var path = parts[0].Split('.');
-        var type = GameType(path[0]);
-        object target = Instance(type);
-        for (int i = 1; i < path.Length - 1; i++)
-        {
-            target = Get(target, path[i]);
-        }
-
-        var last = path[path.Length - 1];
+        var (target, type, last) = Path(parts[0]);
         var value = parts.Length > 1 ? parts[1] : "";
-        var field = target.GetType().GetField(last, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
+        var field = type.GetField(last, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
         if (field != null)
         {
             field.SetValue(target, Parse(value, field.FieldType));
             return;
         }
 
-        var property = target.GetType().GetProperty(last);
+        var property = type.GetProperty(last);
         property.SetValue(target, Parse(value, property.PropertyType));
     }
 
-    static object Get(object target, string name)
+    static object Get(string text)
     {
-        var field = target.GetType().GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
-        return field != null ? field.GetValue(target) : target.GetType().GetProperty(name).GetValue(target);
+        var (target, type, last) = Path(text);
+        return Get(target, type, last);
+    }
+
+    // The object that holds the last member of Type.member.member...; a static class holds its members itself.
+    static (object, Type, string) Path(string text)
+    {
+        var path = text.Split('.');
+        var type = GameType(path[0]);
+        object target = type.IsAbstract && type.IsSealed ? null : Instance(type);
+        for (int i = 1; i < path.Length - 1; i++)
+        {
+            target = Get(target, type, path[i]);
+            type = target.GetType();
+        }
+
+        return (target, type, path[path.Length - 1]);
+    }
+
+    static object Get(object target, Type type, string name)
+    {
+        var field = type.GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
+        return field != null ? field.GetValue(target) : type.GetProperty(name).GetValue(target);
     }
 
     static (Type, string) Member(string text)

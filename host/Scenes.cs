@@ -53,7 +53,7 @@ public static partial class Scenes
             Root<SelectionArea>("SelectionArea");
         });
         Engine.DefineScene("credits", () => Root<Credits>("Credits"));
-        Engine.DefineScene("crosspromotion", () => Root<crosspromotion>("crosspromotion"));
+        Engine.DefineScene("crosspromotion", CrossPromotionScene);
         Engine.DefineScene("paywall", () => new GameObject("Paywall"));
         Engine.DefineScene("ending", () => Root<Ending>("Ending"));
         DefinePrefabs();

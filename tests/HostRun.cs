@@ -7,6 +7,7 @@ public class HostRun
 {
     public readonly string Home = Directory.CreateTempSubdirectory("dotd").FullName;
     public string StreamingAssets;
+    public string HostMap;
     public string Language = "en_US.UTF-8";
     string app = AppContext.BaseDirectory;
 
@@ -47,6 +48,11 @@ public class HostRun
         if (StreamingAssets != null)
         {
             start.Environment["UNITY_STREAMING_ASSETS"] = StreamingAssets;
+        }
+
+        if (HostMap != null)
+        {
+            start.Environment["UNITY_HOST_MAP"] = HostMap;
         }
 
         using var process = Process.Start(start);

@@ -20,6 +20,8 @@ public class OptionsTests
         Assert.Equal(0.2f, Main.main.SaveData.MusicVolume);
         Assert.Equal(0.3f, MasterAudio.MasterVolumeLevel);
         Assert.Equal(0.2f, MasterAudio.PlaylistMasterVolume);
+        Assert.Equal(0.3f, PlayerPrefs.GetFloat("SfxVolume", 0.7f));
+        Assert.Equal(0.2f, PlayerPrefs.GetFloat("MusicVolume", 0.7f));
         Assert.True(Main.main.SaveData.FullScreen);
         Assert.True(Main.main.SaveData.CustomCursor);
         Assert.True(Main.main.GameCursor.gameObject.activeSelf);

@@ -6,10 +6,11 @@ public class StartTests
     public void StartReachesTheMainMenuAndAsksForAPlayer()
     {
         var game = new HostRun();
-        var output = game.Run("wait 5\nscreen\nquit");
+        var output = game.Run("wait 5\nget PreLoading.FillBar.sizeDelta\nscreen\nquit");
 
         Assert.Contains("Save Folder : " + game.Home, output);
         Assert.Contains("Build 1.0.0 10/12/2026 - Publisher: GarriTix", output);
+        Assert.Contains("PreLoading.FillBar.sizeDelta = (479.0, 56.0)", output);
         var screen = HostRun.LastScreen(output);
         Assert.Contains("MainMenu", screen);
         Assert.Contains("formCreatePlayer", screen);

@@ -99,6 +99,11 @@ namespace UnityEngine
             Input.pendingClick = new Vector3(x, y, 0);
         }
 
+        public static void MoveMouse(float x, float y)
+        {
+            Input.pendingMove = new Vector3(x, y, 0);
+        }
+
         public static IEnumerable<GameObject> Roots()
         {
             List<GameObject> roots = new List<GameObject>();

@@ -7,6 +7,7 @@ namespace UnityEngine
     {
         internal static readonly HashSet<KeyCode> pendingKeys = new HashSet<KeyCode>();
         internal static Vector3? pendingClick;
+        internal static Vector3? pendingMove;
         private static HashSet<KeyCode> held = new HashSet<KeyCode>();
         private static HashSet<KeyCode> down = new HashSet<KeyCode>();
         private static HashSet<KeyCode> up = new HashSet<KeyCode>();
@@ -14,6 +15,7 @@ namespace UnityEngine
         internal static bool mouseDown;
         internal static bool mouseUp;
         private static Vector3 mousePos;
+        private static Vector3 mouseDelta;
 
         public static Vector3 mousePosition
         {
@@ -30,9 +32,10 @@ namespace UnityEngine
             get { return down.Count > 0 || mouseDown; }
         }
 
+        // The mouse axes: how far the mouse moved this frame.
         public static float GetAxis(string axisName)
         {
-            return 0f;
+            return axisName == "Mouse X" ? mouseDelta.x : axisName == "Mouse Y" ? mouseDelta.y : 0f;
         }
 
         public static bool GetKey(KeyCode key)
@@ -73,11 +76,10 @@ namespace UnityEngine
             pendingKeys.Clear();
             mouseUp = mouseHeld;
             mouseHeld = mouseDown = pendingClick.HasValue;
-            if (pendingClick.HasValue)
-            {
-                mousePos = pendingClick.Value;
-                pendingClick = null;
-            }
+            Vector3 last = mousePos;
+            mousePos = pendingClick ?? pendingMove ?? mousePos;
+            mouseDelta = mousePos - last;
+            pendingClick = pendingMove = null;
         }
 
         internal static void EndFrame()

@@ -70,6 +70,10 @@ public class PublisherSplash : MonoBehaviour
 
         if (updateSplashSprites)
             SplashSprites.sprite = spriteSplash;
+        else if (splashFileName == Splash2File)
+            Splash2 = spriteSplash;
+        else
+            Splash3 = spriteSplash;
     }
     // Update is called once per frame
     void Update()
