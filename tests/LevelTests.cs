@@ -45,28 +45,44 @@ public class LevelTests
         !onTable.Any(o => o != card && Math.Abs((float)layout[o]["x"] - (float)layout[card]["x"]) < 100
                           && Math.Abs((float)layout[o]["y"] - (float)layout[card]["y"]) < 140 && (float)layout[o]["z"] < (float)layout[card]["z"]);
 
+    public static bool Normal(string card) => System.Text.RegularExpressions.Regex.IsMatch(card, "^([2-9]|10|[AJQK])_[CDHS]$");
+
     public static bool Matches(string a, string b) => Math.Abs(Number(a) - Number(b)) == 1 || Number(a) + Number(b) == 14 && Math.Abs(Number(a) - Number(b)) == 12;
+
+    // The longest run of plays from the face-up card over the free cards, each freeing those it covered.
+    static List<string> Chain(string faceUp, List<string> left, Dictionary<string, JToken> layout)
+    {
+        var best = new List<string>();
+        foreach (var card in left.Where(c => Free(c, layout, left) && Matches(c, faceUp)))
+        {
+            var run = Chain(card, left.Where(c => c != card).ToList(), layout).Prepend(card).ToList();
+            best = run.Count > best.Count ? run : best;
+        }
+
+        return best;
+    }
 
     public static string Click(JToken position) => $"click {position["x"]} {position["y"]}";
 
     public const string DrawCard = "click -310 -350";
 
     // Plays a round as a player does: a free card that matches the face-up card, a free special card, else the deck.
-    // Returns the screen once the table is empty, or once neither play is left.
+    // Returns the screen once the round's cards are gone from the table, or once neither play is left.
     public static string PlayRound(HostRun game, string screen, string levelFile)
     {
         var layout = Layout(screen, levelFile);
-        for (int turn = 0; turn < 80; turn++)
+        var left = layout.Keys.ToList();
+        for (int turn = 0; turn < 80 && left.Count > 0; turn++)
         {
-            var onTable = Pile(screen, "MesaGameObject");
             var faceUp = Pile(screen, "DeckViradoGameObject").LastOrDefault();
-            var play = onTable.FirstOrDefault(c => layout.ContainsKey(c) && Free(c, layout, onTable) && (!char.IsDigit(c[0]) && !"AJQK".Contains(c[0]) || c.Contains('_') && faceUp != null && Matches(c, faceUp)));
-            if (onTable.Count == 0 || play == null && Pile(screen, "DeckGameObject").Count == 0)
+            var play = left.FirstOrDefault(c => Free(c, layout, left) && (!Normal(c) || faceUp != null && Matches(c, faceUp)));
+            if (play == null && Pile(screen, "DeckGameObject").Count == 0)
             {
-                return screen;
+                break;
             }
 
             screen = game.Screen((play != null ? Click(layout[play]) : DrawCard) + "\nwait 1");
+            left.Remove(play);
         }
 
         return screen;
@@ -140,5 +156,86 @@ public class LevelTests
         var output = game.Run((wrong != null ? Click(layout[wrong]) : DrawCard) + "\nwait 1\nscreen\nquit");
         Assert.Contains(wrong != null ? "Sound: sfx_wrongcard" : "Sound: sfx_miss", output);
         Assert.Contains("dialogMistake", HostRun.LastScreen(output));
+    }
+
+    [Fact]
+    public void ClearingARoundBringsTheNextWithTheSameDeckAndTheLastCompletesTheLevel()
+    {
+        var game = Player(3, 3);
+        var screen = game.Screen(ToTheLevel);
+        var round1 = Pile(screen, "MesaGameObject");
+        screen = PlayRound(game, screen, "003");
+        Assert.Contains("labelRoundStart: Round 2/3", screen);
+        Assert.Equal(4, Pile(screen, "MesaGameObject").Count);
+        Assert.InRange(Pile(screen, "DeckGameObject").Count, 1, 24);
+        Assert.Subset(Pile(screen, "DeckViradoGameObject").ToHashSet(), round1.Where(Normal).ToHashSet());
+
+        PlayRound(game, game.Screen("wait 3"), "003b");
+        var output = game.Run("wait 8\nscreen\nquit");
+        Assert.Contains("Screen (cemetery)", HostRun.LastScreen(output));
+        var save = SaveData(game);
+        Assert.Equal(4, (int)save["UnlockedLevel"]);
+        var progress = save["Progress"].First(p => (int)p["level"] == 3);
+        Assert.True((bool)progress["Completed"]);
+        Assert.True((bool)progress["Played"]);
+        Assert.True((int)progress["Stars"] > 0);
+    }
+
+    [Fact]
+    public void RunningOutOfDeckAndEndingTheTurnWithCardsLeftLoses()
+    {
+        var game = Player(3, 3);
+        var screen = game.Screen(ToTheLevel + string.Concat(Enumerable.Repeat("\n" + DrawCard + "\nwait 0.3", 25)));
+        Assert.Empty(Pile(screen, "DeckGameObject"));
+        screen = PlayRound(game, screen, "003");
+        if (screen.Contains("Round 2/3"))
+        {
+            screen = PlayRound(game, game.Screen("wait 3"), "003b");
+        }
+
+        Assert.Contains("btEndTurn", game.Screen("wait 1"));
+        var output = game.Run("call Level.EndTurn\nwait 3\nscreen\nquit");
+        Assert.Contains("Screen (cemetery)", HostRun.LastScreen(output));
+        var save = SaveData(game);
+        Assert.Equal(3, (int)save["UnlockedLevel"]);
+        Assert.Equal(3, (int)save["ActiveLevel"]);
+        var progress = save["Progress"].First(p => (int)p["level"] == 3);
+        Assert.True((bool)progress["Played"]);
+        Assert.False((bool)progress["Completed"]);
+    }
+
+    [Fact]
+    public void ObjectivesShowAndTickOffAndTheFirstMistakeLosesNoMistakes()
+    {
+        var game = Player(2, 2);
+        var screen = game.Screen(ToTheLevel);
+        Assert.Contains("label: Play 3 cards in a row (0/3).", screen);
+        Assert.Contains("label: Finish the level without a mistake.", screen);
+
+        var layout = Layout(screen, "002");
+        var left = layout.Keys.ToList();
+        while (Chain(Pile(screen, "DeckViradoGameObject").Last(), left, layout).Count == 0)
+        {
+            screen = game.Screen(DrawCard + "\nwait 1");
+        }
+
+        foreach (var card in Chain(Pile(screen, "DeckViradoGameObject").Last(), left, layout))
+        {
+            screen = game.Screen(Click(layout[card]) + "\nwait 1");
+            left.Remove(card);
+        }
+
+        Assert.Contains("label: <s>Play 3 cards in a row (3/3).</s>", screen);
+        Assert.DoesNotContain("dialogMistake", screen);
+
+        // Drawing while a free card matches is a mistake too.
+        while (Chain(Pile(screen, "DeckViradoGameObject").Last(), left, layout).Count == 0)
+        {
+            screen = game.Screen(DrawCard + "\nwait 1");
+        }
+
+        screen = game.Screen(DrawCard + "\nwait 1");
+        Assert.Contains("dialogMistake", screen);
+        Assert.Contains("label: Finish the level without a mistake.", screen);
     }
 }
