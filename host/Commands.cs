@@ -1,4 +1,4 @@
-// The host's commands, one a line: call, set, key, click, wait, screen, quit (see README).
+// The host's commands, one a line: call, set, key, click, drag, wait, screen, quit (see README).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 public static class Commands
 {
@@ -37,6 +38,9 @@ public static class Commands
                     Engine.Click(Number(xy[0]), Number(xy[1]));
                     Engine.Step();
                     Engine.Step();
+                    break;
+                case "drag":
+                    Drag(rest.Split(' ', StringSplitOptions.RemoveEmptyEntries));
                     break;
                 case "wait":
                     Engine.Run(Number(rest));
@@ -70,13 +74,27 @@ public static class Commands
     static void Call(string text)
     {
         var parts = text.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
-        var (type, name) = Member(parts[0]);
+        var target = parts[0].Split('/'); // [object name/]Type.Method
+        var (type, name) = Member(target[target.Length - 1]);
         var args = parts.Length > 1 ? parts[1].Split(' ', StringSplitOptions.RemoveEmptyEntries) : new string[0];
         var method = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
             .First(m => m.Name == name && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length);
         var parameters = method.GetParameters();
         var values = parameters.Select((p, i) => i < args.Length ? Parse(args[i], p.ParameterType) : p.DefaultValue).ToArray();
-        method.Invoke(method.IsStatic ? null : Instance(type), values);
+        method.Invoke(method.IsStatic ? null : Instance(type, target.Length > 1 ? target[0] : null), values);
+    }
+
+    // A mouse drag of the named object to that world point: it begins on the object, moves, stays while the physics
+    // steps, and ends there.
+    static void Drag(string[] words)
+    {
+        var dragged = Objects().First(go => go.name == words[0]);
+        var to = new PointerEventData { position = new Vector2(Number(words[1]), Number(words[2])) };
+        Engine.Send(dragged, "OnBeginDrag", new PointerEventData { position = dragged.transform.position });
+        Engine.Send(dragged, "OnDrag", to);
+        Engine.Run(0.1f);
+        Engine.Send(dragged, "OnEndDrag", to);
+        Engine.Step();
     }
 
     static void Set(string text)
@@ -120,9 +138,9 @@ public static class Commands
         return typeof(Main).Assembly.GetType(name) ?? typeof(GameObject).Assembly.GetTypes().First(t => t.Name == name);
     }
 
-    static object Instance(Type type)
+    static object Instance(Type type, string name = null)
     {
-        return Objects().Select(go => go.GetComponent(type)).FirstOrDefault(c => c != null)
+        return Objects().Where(go => name == null || go.name == name).Select(go => go.GetComponent(type)).FirstOrDefault(c => c != null)
                ?? throw new InvalidOperationException("No loaded " + type.Name);
     }
 
@@ -185,6 +203,18 @@ public static class Commands
         if (label != null && label.enabled && label.text != "")
         {
             text.Append(": ").Append(label.text);
+        }
+
+        var animator = t.GetComponent<Animator>();
+        if (animator != null && Engine.Parameters(animator) != "")
+        {
+            text.Append(" [").Append(Engine.Parameters(animator)).Append(']');
+        }
+
+        var scroll = t.GetComponent<UnityEngine.UI.ScrollRect>();
+        if (scroll != null)
+        {
+            text.Append(string.Format(CultureInfo.InvariantCulture, " [scrolled {0:0.####}, {1:0.####}]", scroll.horizontalNormalizedPosition, scroll.verticalNormalizedPosition));
         }
 
         text.AppendLine();

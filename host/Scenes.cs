@@ -34,6 +34,7 @@ public static partial class Scenes
             cemetery.CemeteryDialog = Form<CemeteryDialog>(cemetery, "CemeteryDialog");
             cemetery.CemeteryDialogNoChar = Form<CemeteryDialogNoChar>(cemetery, "CemeteryDialogNoChar");
             cemetery.formLevels = Form<formLevels>(cemetery, "formLevels");
+            CemeteryParts(cemetery);
         });
         Engine.DefineScene("level", () =>
         {
@@ -132,6 +133,7 @@ public static partial class Scenes
         }
 
         main.formCardsCollection = Form<formCardsCollection>(main, "formCardsCollection");
+        CardsCollection(main);
         main.gameObject.AddComponent<MasterAudio>();
     }
 

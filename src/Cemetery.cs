@@ -384,7 +384,7 @@ public class Cemetery : MonoBehaviour
                 CheckDialog("ending", new string[] { "dialog19", "dialog20" }, null, () =>
                 {
                     Main.main.Player.SaveData.Ending = true;
-                    LoadingScreen.LoadLevel("credits");
+                    LoadingScreen.LoadLevel("ending");
                 });
             }
 

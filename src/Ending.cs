@@ -18,7 +18,7 @@ public class Ending : MonoBehaviour
         DOTween.ToAlpha(() => EndingLabel.color, x => EndingLabel.color = x, 0f, 1f).SetDelay(25);
         DOTween.ToAlpha(() => EndingSprite.color, x => EndingSprite.color = x, 0f, 5f).SetDelay(26).OnComplete(() =>
         {
-            LoadingScreen.NeedBackTo = "map";
+            LoadingScreen.NeedBackTo = "cemetery";
             LoadingScreen.LoadLevel("credits");
         });
     }

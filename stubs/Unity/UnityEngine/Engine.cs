@@ -84,6 +84,18 @@ namespace UnityEngine
             gameObject.tag = tag;
         }
 
+        // The parameters an animator was set, its bools with their values and then its triggers: the host shows them.
+        public static string Parameters(Animator animator)
+        {
+            List<string> set = new List<string>();
+            foreach (KeyValuePair<string, bool> parameter in animator.bools)
+            {
+                set.Add(parameter.Key + "=" + parameter.Value);
+            }
+            set.AddRange(animator.triggers);
+            return string.Join(" ", set);
+        }
+
         public static void LoadScene(string name)
         {
             LoadNow(name, LoadSceneMode.Single);
