@@ -53,7 +53,7 @@ public class CemeteryTests
             call Cemetery.Play
             wait 1
             screen
-            call Dialog.CloseDialog
+            call formDemoEnded/Dialog.CloseDialog
             wait 1
             call Cemetery.ShowLevels
             wait 1
