@@ -50,6 +50,8 @@ public static partial class Scenes
         cemetery.FormBuyItem.RewardFrame = Child<RectTransform>(Child<RectTransform>(cemetery.FormBuyItem.gameObject, "Reward").gameObject, "RewardFrame");
         var noChar = cemetery.CemeteryDialogNoChar;
         noChar.ArrowHelp = Child<Animator>(Child<RectTransform>(noChar.gameObject, "Arrow").gameObject, "ArrowHelp");
+        noChar.GetComponent<Dialog>().AfterShow = new UnityEngine.Events.UnityEvent();
+        Engine.Bind(noChar.GetComponent<Dialog>().AfterShow, noChar.ShowCompleted);
 
         var levels = cemetery.formLevels;
         levels.Content = Child<RectTransform>(levels.gameObject, "Content");

@@ -37,6 +37,7 @@ public class CemeteryTests
         Assert.Contains("labelDialogText: dialog1", screens[1]);
         Assert.Contains("Store FirstItem\n        FirstItem_02\n", screens[1]);
         Assert.Contains("labelDialogText: help_play", screens[2]);
+        Assert.Contains("ArrowHelp [Show]", screens[2]);
         Assert.Equal(new[] { "dialog1", "help_play" }, Saved(game)["PlayerDialog"]["Dialogs"].ToObject<string[]>());
 
         var again = HostRun.LastScreen(game.Run(ToCemetery + "wait 2\nscreen\nquit"));

@@ -84,6 +84,12 @@ namespace UnityEngine
             gameObject.tag = tag;
         }
 
+        // A call a scene file binds to an event in the inspector (a persistent call).
+        public static void Bind(Events.UnityEventBase unityEvent, Action call)
+        {
+            unityEvent.persistentCalls.Add(call);
+        }
+
         // The parameters an animator was set, its bools with their values and then its triggers: the host shows them.
         public static string Parameters(Animator animator)
         {
