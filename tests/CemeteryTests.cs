@@ -7,21 +7,10 @@ public class CemeteryTests
     const string ToCemetery = "wait 5\ncall MainMenu.Play\nwait 3\n";
     const string SeenUpToLevel5 = "\"PlayerDialog\": { \"Dialogs\": [\"dialog1\", \"help_play\", \"dialog4\", \"help_collection\", \"dialog5\", \"dialog8\"] }";
 
-    // A game whose save holds the player Ana with these fields, written in the game's save format.
-    static HostRun WithSave(string saveData)
-    {
-        var game = new HostRun();
-        Directory.CreateDirectory(Path.GetDirectoryName(game.SaveFile));
-        File.WriteAllText(game.SaveFile, "{ \"playerList\": [{ \"SaveData\": { \"Name\": \"Ana\", " + saveData + " } }], \"ActivePlayerIndex\": 0 }");
-        return game;
-    }
-
-    static JToken Saved(HostRun game) => JObject.Parse(File.ReadAllText(game.SaveFile))["playerList"][0]["SaveData"];
-
     [Fact]
     public void TheMapShowsBoughtItemsAndEachTutorialOnce()
     {
-        var game = WithSave("\"StoreItemSaveList\": [{ \"Name\": \"FirstItem\", \"BoughtItem\": 2, \"Locked\": 0 }]");
+        var game = HostRun.WithSave("\"StoreItemSaveList\": [{ \"Name\": \"FirstItem\", \"BoughtItem\": 2, \"Locked\": 0 }]");
         var screens = game.Run(ToCemetery + @"
             screen
             call CemeteryDialog.ShowNext
@@ -38,7 +27,7 @@ public class CemeteryTests
         Assert.Contains("Store FirstItem\n        FirstItem_02\n", screens[1]);
         Assert.Contains("labelDialogText: help_play", screens[2]);
         Assert.Contains("ArrowHelp [Show]", screens[2]);
-        Assert.Equal(new[] { "dialog1", "help_play" }, Saved(game)["PlayerDialog"]["Dialogs"].ToObject<string[]>());
+        Assert.Equal(new[] { "dialog1", "help_play" }, game.Saved()["PlayerDialog"]["Dialogs"].ToObject<string[]>());
 
         var again = HostRun.LastScreen(game.Run(ToCemetery + "wait 2\nscreen\nquit"));
         Assert.DoesNotContain("CemeteryDialog", again);
@@ -48,7 +37,7 @@ public class CemeteryTests
     [Fact]
     public void TheLevelListPlaysUnlockedLevelsAndTheDemoStopsAfter15()
     {
-        var game = WithSave("\"UnlockedLevel\": 16, \"ActiveLevel\": 16, " + SeenUpToLevel5 +
+        var game = HostRun.WithSave("\"UnlockedLevel\": 16, \"ActiveLevel\": 16, " + SeenUpToLevel5 +
             ", \"Progress\": [{ \"level\": 1, \"Completed\": true, \"Stars\": 3 }, { \"level\": 2, \"Completed\": true, \"Stars\": 1 }]");
         var screens = game.Run(ToCemetery + @"
             call Cemetery.Play
@@ -73,13 +62,13 @@ public class CemeteryTests
         Assert.Contains("Level16 [Locked=True]", screens[2]);
         Assert.StartsWith("cemetery", screens[3]);
         Assert.StartsWith("level", screens[4]);
-        Assert.Equal(2, (int)Saved(game)["ActiveLevel"]);
+        Assert.Equal(2, (int)game.Saved()["ActiveLevel"]);
     }
 
     [Fact]
     public void BuyingSpendsThePriceGivesTheRewardAndChangesForFree()
     {
-        var game = WithSave("\"Gold\": 150, \"UnlockedLevel\": 5, " + SeenUpToLevel5);
+        var game = HostRun.WithSave("\"Gold\": 150, \"UnlockedLevel\": 5, " + SeenUpToLevel5);
         var screens = game.Run(ToCemetery + @"
             call StoreItemGuitar/StoreItem.Click
             wait 1
@@ -109,7 +98,7 @@ public class CemeteryTests
         Assert.Contains("StoreItemCake [IsBought=False IsLocked=True Locked]", screens[3]);
         Assert.DoesNotContain("FormBuyItem", screens[3]);
 
-        var saved = Saved(game);
+        var saved = game.Saved();
         Assert.Equal(50, (int)saved["Gold"]);
         Assert.Equal(10, (int)saved["Diamond"]);
         Assert.Equal(3, (int)saved["StoreItemSaveList"][0]["BoughtItem"]);
@@ -118,7 +107,7 @@ public class CemeteryTests
     [Fact]
     public void TheCollectionOpensFoundCharactersAndShowsANewOneOnce()
     {
-        var game = WithSave(SeenUpToLevel5 + ", \"UnlockedLevel\": 5, \"CharacterFoundList\": [\"char_01\", \"char_05\"], \"CharacterFoundListAlreadyShowedAnimation\": [\"char_01\"]");
+        var game = HostRun.WithSave(SeenUpToLevel5 + ", \"UnlockedLevel\": 5, \"CharacterFoundList\": [\"char_01\", \"char_05\"], \"CharacterFoundListAlreadyShowedAnimation\": [\"char_01\"]");
         const string OpenIt = ToCemetery + "call Cemetery.CardsCollection\nwait 6\ncall HelpCustom1/Dialog.CloseDialog\nwait 1\n";
         var screens = game.Run(OpenIt + @"
             call char_02/CardCollection.ShowHide
@@ -142,7 +131,7 @@ public class CemeteryTests
     public void FoundCharactersDragOntoTheCardsAndCancelRestores()
     {
         // Card N of the customize-deck dialog lies at (N * 140 - 980, 250).
-        var game = WithSave(SeenUpToLevel5 + ", \"UnlockedLevel\": 5, \"CharacterFoundList\": [\"char_01\", \"char_05\", \"char_06\"]");
+        var game = HostRun.WithSave(SeenUpToLevel5 + ", \"UnlockedLevel\": 5, \"CharacterFoundList\": [\"char_01\", \"char_05\", \"char_06\"]");
         const string OpenIt = ToCemetery + "call Cemetery.CardsCollection\nwait 6\ncall HelpCustom1/Dialog.CloseDialog\nwait 1\ncall formCardsCollection.ShowCollection\nwait 2\ncall HelpCustom2/Dialog.CloseDialog\nwait 1\n";
         var screen = HostRun.LastScreen(game.Run(OpenIt + @"
             drag CardChar5 -700 250
@@ -152,17 +141,17 @@ public class CemeteryTests
             quit"));
         Assert.DoesNotContain("CardChar5\n", screen);
         Assert.Contains("CardChar1\n", screen);
-        Assert.Equal(5, (int)Saved(game)["CardCharConfig"]["Card2"]);
-        Assert.Equal(4, (int)Saved(game)["CardCharConfig"]["Card3"]);
+        Assert.Equal(5, (int)game.Saved()["CardCharConfig"]["Card2"]);
+        Assert.Equal(4, (int)game.Saved()["CardCharConfig"]["Card3"]);
 
         game.Run(OpenIt + "drag CardChar6 -700 250\ncall formCustomizeDeck.Cancel\nwait 1\nquit");
-        Assert.Equal(5, (int)Saved(game)["CardCharConfig"]["Card2"]);
+        Assert.Equal(5, (int)game.Saved()["CardCharConfig"]["Card2"]);
     }
 
     [Fact]
     public void TheMapButtonsScrollAndOpenTheirDialogs()
     {
-        var screens = WithSave(SeenUpToLevel5 + ", \"UnlockedLevel\": 5").Run(ToCemetery + @"
+        var screens = HostRun.WithSave(SeenUpToLevel5 + ", \"UnlockedLevel\": 5").Run(ToCemetery + @"
             call Cemetery.Right
             wait 0.5
             call Cemetery.Right
@@ -188,7 +177,7 @@ public class CemeteryTests
     [Fact]
     public void WinningLevel100PlaysTheLastDialogsTheEndingAndTheCredits()
     {
-        var game = WithSave("\"UnlockedLevel\": 101, \"ActiveLevel\": 101, \"PlayerDialog\": { \"Dialogs\": [\"dialog1\", \"help_play\", " +
+        var game = HostRun.WithSave("\"UnlockedLevel\": 101, \"ActiveLevel\": 101, \"PlayerDialog\": { \"Dialogs\": [\"dialog1\", \"help_play\", " +
             "\"dialog4\", \"help_collection\", \"dialog5\", \"dialog8\", \"dialog15\", \"replaylevel\", \"dialog16\", \"dialog17\", \"dialog18\"] }");
         var screens = game.Run(ToCemetery + @"
             screen
@@ -213,8 +202,8 @@ public class CemeteryTests
         Assert.StartsWith("cemetery", screens[5]);
         Assert.DoesNotContain("CemeteryDialog", screens[5]);
         Assert.Contains("Level16 [Locked=True]", screens[5]);
-        Assert.Equal(100, (int)Saved(game)["UnlockedLevel"]);
-        Assert.True((bool)Saved(game)["Ending"]);
+        Assert.Equal(100, (int)game.Saved()["UnlockedLevel"]);
+        Assert.True((bool)game.Saved()["Ending"]);
     }
 
     [Theory]
@@ -224,7 +213,7 @@ public class CemeteryTests
     [InlineData(56, "Mariachi", null)]
     public void StoreItemsUnlockByGroupAtTheirLevels(int unlockedLevel, string unlocked, string stillLocked)
     {
-        var screen = HostRun.LastScreen(WithSave($"\"UnlockedLevel\": {unlockedLevel}, " + SeenUpToLevel5.Replace("]", ", \"dialog15\", \"replaylevel\", \"dialog16\", \"dialog17\", \"dialog18\"]"))
+        var screen = HostRun.LastScreen(HostRun.WithSave($"\"UnlockedLevel\": {unlockedLevel}, " + SeenUpToLevel5.Replace("]", ", \"dialog15\", \"replaylevel\", \"dialog16\", \"dialog17\", \"dialog18\"]"))
             .Run(ToCemetery + "screen\nquit"));
         Assert.Contains($"StoreItem{unlocked} [IsBought=False IsLocked=False]", screen);
         if (stillLocked != null)
@@ -236,7 +225,7 @@ public class CemeteryTests
     [Fact]
     public void TheGroupOfLevel8UnlocksWhenItsDialogCloses()
     {
-        var screens = WithSave("\"UnlockedLevel\": 8, " + SeenUpToLevel5).Run(ToCemetery + @"
+        var screens = HostRun.WithSave("\"UnlockedLevel\": 8, " + SeenUpToLevel5).Run(ToCemetery + @"
             screen
             call CemeteryDialog.ShowNext
             wait 2
@@ -250,7 +239,7 @@ public class CemeteryTests
     [Fact]
     public void WithoutTheDemoLevelsAbove15PlayUpToTheUnlockedOne()
     {
-        var screens = WithSave("\"UnlockedLevel\": 16, \"ActiveLevel\": 16, " + SeenUpToLevel5).Config("Demo", "false").Run(ToCemetery + @"
+        var screens = HostRun.WithSave("\"UnlockedLevel\": 16, \"ActiveLevel\": 16, " + SeenUpToLevel5).Config("Demo", "false").Run(ToCemetery + @"
             call Cemetery.ShowLevels
             wait 1
             screen

@@ -11,6 +11,17 @@ public class HostRun
     public string Language = "en_US.UTF-8";
     string app = AppContext.BaseDirectory;
 
+    // A game whose save holds the player Ana with these fields, written in the game's save format.
+    public static HostRun WithSave(string saveData)
+    {
+        var game = new HostRun();
+        Directory.CreateDirectory(Path.GetDirectoryName(game.SaveFile));
+        File.WriteAllText(game.SaveFile, "{ \"playerList\": [{ \"SaveData\": { \"Name\": \"Ana\", " + saveData + " } }], \"ActivePlayerIndex\": 0 }");
+        return game;
+    }
+
+    public Newtonsoft.Json.Linq.JToken Saved() => Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(SaveFile))["playerList"][0]["SaveData"];
+
     public string SaveFile => Path.Combine(Home, @"GarriTix\Day of the Dead - Solitaire Collection\", "savedata.json");
 
     // A copy of the game whose GameConfig asset has one setting changed, as a build with another config.

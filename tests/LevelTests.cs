@@ -10,18 +10,12 @@ public class LevelTests
     // A player who has seen the cemetery's tutorials and the level helps that would stop the play.
     public static HostRun Player(int activeLevel, int unlockedLevel, string moreSaveData = "")
     {
-        var game = new HostRun();
-        Directory.CreateDirectory(Path.GetDirectoryName(game.SaveFile));
-        File.WriteAllText(game.SaveFile, @"{ ""ActivePlayerIndex"": 0, ""playerList"": [ { ""SaveData"": { ""Name"": ""Ana"",
-            ""ActiveLevel"": " + activeLevel + @", ""UnlockedLevel"": " + unlockedLevel + @",
-            ""PlayerDialog"": { ""Dialogs"": [ ""dialog1"", ""help_play"", ""dialog4"", ""help_collection"", ""dialog5"", ""dialog6"", ""dialog7"", ""dialog8"" ] },
-            ""PlayerHelp"": { ""Deck"": true, ""GoldenSkull"": true, ""HelpLowerHigherCard"": true, ""Task1"": true, ""Task2"": true } " + moreSaveData + " } } ] }");
-        return game;
+        return HostRun.WithSave($"\"ActiveLevel\": {activeLevel}, \"UnlockedLevel\": {unlockedLevel}, " +
+            "\"PlayerDialog\": { \"Dialogs\": [ \"dialog1\", \"help_play\", \"dialog4\", \"help_collection\", \"dialog5\", \"dialog6\", \"dialog7\", \"dialog8\" ] }, " +
+            "\"PlayerHelp\": { \"Deck\": true, \"GoldenSkull\": true, \"HelpLowerHigherCard\": true, \"Task1\": true, \"Task2\": true } " + moreSaveData);
     }
 
     public const string ToTheLevel = "wait 5\ncall MainMenu.Play\nwait 2\ncall Cemetery.Play\nwait 4";
-
-    static JObject SaveData(HostRun game) => (JObject)JObject.Parse(File.ReadAllText(game.SaveFile))["playerList"][0]["SaveData"];
 
     // The table as the player sees it: the names of the cards in a pile of the last screen.
     public static List<string> Pile(string screen, string pile)
@@ -171,9 +165,11 @@ public class LevelTests
         Assert.Subset(Pile(screen, "DeckViradoGameObject").ToHashSet(), round1.Where(Normal).ToHashSet());
 
         PlayRound(game, game.Screen("wait 3"), "003b");
-        var output = game.Run("wait 8\nscreen\nquit");
-        Assert.Contains("Screen (cemetery)", HostRun.LastScreen(output));
-        var save = SaveData(game);
+        var output = game.Run("wait 8\nscreen\ncall Cemetery.ShowLevels\nwait 1\nscreen\nquit");
+        Assert.StartsWith("cemetery", output.Split("Screen (")[^2]);
+        Assert.Contains("Level4 [Locked=False]", HostRun.LastScreen(output));
+        Assert.Contains("Level5 [Locked=True]", HostRun.LastScreen(output));
+        var save = game.Saved();
         Assert.Equal(4, (int)save["UnlockedLevel"]);
         var progress = save["Progress"].First(p => (int)p["level"] == 3);
         Assert.True((bool)progress["Completed"]);
@@ -196,7 +192,7 @@ public class LevelTests
         Assert.Contains("btEndTurn", game.Screen("wait 1"));
         var output = game.Run("call Level.EndTurn\nwait 3\nscreen\nquit");
         Assert.Contains("Screen (cemetery)", HostRun.LastScreen(output));
-        var save = SaveData(game);
+        var save = game.Saved();
         Assert.Equal(3, (int)save["UnlockedLevel"]);
         Assert.Equal(3, (int)save["ActiveLevel"]);
         var progress = save["Progress"].First(p => (int)p["level"] == 3);
