@@ -38,6 +38,9 @@ public static class Commands
                     Engine.Step();
                     Engine.Step();
                     break;
+                case "drag":
+                    Drag(rest.Split(' ', StringSplitOptions.RemoveEmptyEntries));
+                    break;
                 case "wait":
                     Engine.Run(Number(rest));
                     break;
@@ -67,16 +70,37 @@ public static class Commands
         }
     }
 
+    // The mouse pressed at one point, moved to another over a few frames and released; the given keys are held
+    // until the frame before the release.
+    static void Drag(string[] args)
+    {
+        var keys = args.Skip(4).Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToList();
+        for (int i = 0; i <= 10; i++)
+        {
+            if (i < 10)
+            {
+                keys.ForEach(Engine.PressKey);
+            }
+
+            Engine.Hold(Number(args[0]) + (Number(args[2]) - Number(args[0])) * i / 10, Number(args[1]) + (Number(args[3]) - Number(args[1])) * i / 10);
+            Engine.Step();
+        }
+
+        Engine.Step();
+    }
+
+    // "Type.Method" calls the loaded instance; "Type@object.Method" the one on the object of that name.
     static void Call(string text)
     {
         var parts = text.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
-        var (type, name) = Member(parts[0]);
+        var at = parts[0].Split('@', '.');
+        var (type, name) = Member(at[0] + "." + at[at.Length - 1]);
         var args = parts.Length > 1 ? parts[1].Split(' ', StringSplitOptions.RemoveEmptyEntries) : new string[0];
         var method = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
             .First(m => m.Name == name && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length);
         var parameters = method.GetParameters();
         var values = parameters.Select((p, i) => i < args.Length ? Parse(args[i], p.ParameterType) : p.DefaultValue).ToArray();
-        method.Invoke(method.IsStatic ? null : Instance(type), values);
+        method.Invoke(method.IsStatic ? null : parts[0].Contains('@') ? Objects().First(go => go.name == at[1]).GetComponent(type) : Instance(type), values);
     }
 
     static void Set(string text)

@@ -46,12 +46,7 @@ public static partial class Scenes
             Root<BoardTasks>("BoardTasks");
             Root<ScoreCombo>("ScoreCombo");
         });
-        Engine.DefineScene("editor", () =>
-        {
-            Root<LevelEditor>("LevelEditor").SpriteAtlas = new SpriteAtlas();
-            Root<CardBoard>("CardBoard").SpriteAtlas = new SpriteAtlas();
-            Root<SelectionArea>("SelectionArea");
-        });
+        Engine.DefineScene("editor", EditorScene);
         Engine.DefineScene("credits", () => Root<Credits>("Credits"));
         Engine.DefineScene("crosspromotion", () => Root<crosspromotion>("crosspromotion"));
         Engine.DefineScene("paywall", () => new GameObject("Paywall"));
@@ -66,20 +61,14 @@ public static partial class Scenes
         {
             var card = Root<Card>("Card");
             card.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(100, 140);
+            card.gameObject.AddComponent<CardDragGridEditor>();
             Engine.SetTag(card.gameObject, "Card");
             return card.gameObject;
         });
         Engine.DefinePrefab("Prefabs/CardBoard/CardlabelZ", () => Root<TextMeshPro>("CardlabelZ").gameObject);
         Engine.DefinePrefab("Prefabs/CardBoard/CardlabelFixed", () => Root<TextMeshPro>("CardlabelFixed").gameObject);
         Engine.DefinePrefab("Prefabs/Task", () => Root<BoardTask>("Task").gameObject);
-        Engine.DefinePrefab("Prefabs/Editor/prefab_LoadLevelButton", () => Button<ButtonSaveLoad>("prefab_LoadLevelButton"));
-        Engine.DefinePrefab("Prefabs/Editor/prefab_SaveLevelButton", () => Button<ButtonSaveLoad>("prefab_SaveLevelButton"));
-        Engine.DefinePrefab("Prefabs/Editor/PresetButton", () => Button<PresetSaveLoad>("PresetButton"));
-        for (int i = 1; i <= 10; i++)
-        {
-            string name = "bk" + i;
-            Engine.DefinePrefab("Prefabs/Backgrounds/" + name, () => Root<SpriteRenderer>(name).gameObject);
-        }
+        EditorPrefabs();
 
         Pooled<BombExplode>("ExplodeBomb", go => go.AddComponent<BoxCollider2D>());
         Pooled<RocketExplode>("Rocket", go => go.AddComponent<BoxCollider2D>());

@@ -523,7 +523,7 @@ public class LevelEditor : MonoBehaviour {
         for (int valor = 1; valor <= 13; valor++) {
 
 
-            for (Naipe naipeToAdd = Naipe.Club; naipeToAdd <= Naipe.Diamond; naipeToAdd++) {
+            for (Naipe naipeToAdd = Naipe.Club; naipeToAdd <= Naipe.Spade; naipeToAdd++) {
                 CardBoard.AddCard(CardPosition.Deck, CardType.Card, valor, naipeToAdd, false);
             }
         }

@@ -99,6 +99,11 @@ namespace UnityEngine
             Input.pendingClick = new Vector3(x, y, 0);
         }
 
+        public static void Hold(float x, float y)
+        {
+            Input.pendingHold = new Vector3(x, y, 0);
+        }
+
         public static IEnumerable<GameObject> Roots()
         {
             List<GameObject> roots = new List<GameObject>();
@@ -638,7 +643,7 @@ namespace UnityEngine
 
         private static void SendTo(GameObject go, string message, object argument)
         {
-            if (go.destroyed)
+            if (go.destroyed || !go.activeInHierarchy)
             {
                 return;
             }
@@ -674,6 +679,10 @@ namespace UnityEngine
                 BoxCollider2D released = pressed;
                 pressed = null;
                 SendTo(released.owner, "OnMouseUp", null);
+            }
+            else if (Input.mouseHeld && pressed != null)
+            {
+                SendTo(pressed.owner, "OnMouseDrag", null);
             }
         }
 

@@ -7,6 +7,8 @@ namespace UnityEngine
     {
         internal static readonly HashSet<KeyCode> pendingKeys = new HashSet<KeyCode>();
         internal static Vector3? pendingClick;
+        // The mouse held at a point this frame (a drag): pressed at the first such frame, released after the last.
+        internal static Vector3? pendingHold;
         private static HashSet<KeyCode> held = new HashSet<KeyCode>();
         private static HashSet<KeyCode> down = new HashSet<KeyCode>();
         private static HashSet<KeyCode> up = new HashSet<KeyCode>();
@@ -71,13 +73,12 @@ namespace UnityEngine
             held = new HashSet<KeyCode>(pendingKeys);
             down = new HashSet<KeyCode>(pendingKeys);
             pendingKeys.Clear();
-            mouseUp = mouseHeld;
-            mouseHeld = mouseDown = pendingClick.HasValue;
-            if (pendingClick.HasValue)
-            {
-                mousePos = pendingClick.Value;
-                pendingClick = null;
-            }
+            bool stillHeld = mouseHeld && pendingHold.HasValue;
+            mouseUp = mouseHeld && !stillHeld;
+            mouseHeld = pendingClick.HasValue || pendingHold.HasValue;
+            mouseDown = mouseHeld && !stillHeld;
+            mousePos = pendingClick ?? pendingHold ?? mousePos;
+            pendingClick = pendingHold = null;
         }
 
         internal static void EndFrame()

@@ -53,6 +53,17 @@ namespace UnityEngine
 
     public class GUIUtility
     {
-        public static string systemCopyBuffer { get; set; } = "";
+        static string copyBuffer = "";
+
+        // The clipboard: what the game copies is also printed.
+        public static string systemCopyBuffer
+        {
+            get { return copyBuffer; }
+            set
+            {
+                copyBuffer = value;
+                System.Console.WriteLine("Clipboard:\n" + value);
+            }
+        }
     }
 }
