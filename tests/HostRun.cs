@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 
@@ -8,6 +9,7 @@ public class HostRun
     public readonly string Home = Directory.CreateTempSubdirectory("dotd").FullName;
     public string StreamingAssets;
     public string Language = "en_US.UTF-8";
+    public Dictionary<string, string> Environment = new Dictionary<string, string>();
     string app = AppContext.BaseDirectory;
 
     public string SaveFile => Path.Combine(Home, @"GarriTix\Day of the Dead - Solitaire Collection\", "savedata.json");
@@ -47,6 +49,11 @@ public class HostRun
         if (StreamingAssets != null)
         {
             start.Environment["UNITY_STREAMING_ASSETS"] = StreamingAssets;
+        }
+
+        foreach (var setting in Environment)
+        {
+            start.Environment[setting.Key] = setting.Value;
         }
 
         using var process = Process.Start(start);

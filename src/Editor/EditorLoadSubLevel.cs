@@ -47,7 +47,9 @@ public class EditorLoadSubLevel : MonoBehaviour
         if (!existe)
         {
             int level = CardBoard.instance.Level;
+            var config = CardBoard.instance.Config;
             LevelEditor.instance.New();
+            CardBoard.instance.Config = config;
             CardBoard.instance.Level = level;
             CardBoard.instance.SubLevel = SubLevel;
            
