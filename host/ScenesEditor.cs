@@ -53,6 +53,7 @@ public static partial class Scenes
         }
 
         editor.CardChars = Child<RectTransform>(editor.LeftBar.gameObject, "CardChars");
+        editor.CardChars.gameObject.SetActive(false);
         foreach (var file in Directory.GetFiles(Path.Combine(System.AppContext.BaseDirectory, "Resources", "SpecialCards"), "char_*"))
         {
             var character = Child<CardCharEditor>(editor.CardChars.gameObject, "Char");

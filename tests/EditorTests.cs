@@ -40,6 +40,7 @@ public class EditorTests
         var run = EditorRun();
         var specials = string.Concat(Enumerable.Range((int)CardType.CoinCard, CardType.Hammer - CardType.CoinCard + 1).Select(t => "call LevelEditor.AddCard " + t + "\n"));
         run.Run(Editor + specials + @"
+            call LevelEditor.ShowHideCardChar
             call LevelEditor.AddCardChar char_05
             drag 500 -300 0 0
             drag 500 -300 100 0
