@@ -88,16 +88,15 @@ public class EditorTests
 
         var screens = Screens(output);
         Assert.Contains("PanelDetails", screens[0]);
-        Assert.Contains("labelScore1Star: 100\n", screens[0]);
-        Assert.Contains("labelScore2Star: 100\n", screens[0]);
-        Assert.Contains("labelScore3Star: -100\n", screens[0]);
-        Assert.Contains("labelMinScore: 100\n", screens[0]);
-        Assert.Contains("labelCardsInARow: 1\n", screens[0]);
-        Assert.Contains("labelAlterningColorsInaRow: 1\n", screens[0]);
-        Assert.Contains("labelClubsInaRow: -1\n", screens[0]);
-        Assert.Contains("labelScore1Star: 300\n", screens[1]);
-        Assert.Contains("labelScore2Star: 360\n", screens[1]);
-        Assert.Contains("labelScore3Star: 405\n", screens[1]);
+        foreach (var label in new[] { "Score1Star: 100", "Score2Star: 100", "Score3Star: -100", "MinScore: 100", "CardsInARow: 1", "AlterningColorsInaRow: 1", "ClubsInaRow: -1" })
+        {
+            Assert.Contains("label" + label + "\n", screens[0]);
+        }
+
+        foreach (var label in new[] { "Score1Star: 300", "Score2Star: 360", "Score3Star: 405" })
+        {
+            Assert.Contains("label" + label + "\n", screens[1]);
+        }
     }
 
     [Fact]
