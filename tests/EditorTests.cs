@@ -195,11 +195,11 @@ public class EditorTests
             {""gameversion"":""1.0.0"",""datetime"":""2026-12-02 11:00"",""username"":""Bruno"",""game"":4,""level"":2,""time"":30,""stars"":3},
             {""gameversion"":""1.0.0"",""datetime"":""2026-12-03 12:00"",""username"":""Other"",""game"":3,""level"":1,""time"":10,""stars"":1}]");
         var server = Process.Start(new ProcessStartInfo("python3", $"\"{Path.Combine(Repo(), "stubs", "logserver", "logserver.py")}\" \"{rows}\"") { RedirectStandardOutput = true });
+        var map = "logs.example=127.0.0.1:" + server.StandardOutput.ReadLine().Split(':').Last();
         try
         {
-            var port = server.StandardOutput.ReadLine().Split(':').Last();
             var run = EditorRun();
-            run.Environment["UNITY_HOST_MAP"] = "logs.example=127.0.0.1:" + port;
+            run.Environment["UNITY_HOST_MAP"] = map;
             var output = run.Run(Editor + "drag 500 -300 0 0\n" + SaveAsSlot + "1\nwait 1\ncall LevelEditor.ShowLogs\nwait 1\nscreen\ncall formLogs.LogAllLevelsToClipboard\nwait 1\nquit");
 
             var logs = output.Split('\n').Single(line => line.Contains("labelLogs:"));
@@ -213,10 +213,12 @@ public class EditorTests
         finally
         {
             server.Kill();
+            server.WaitForExit();
         }
 
-        var stopped = HostRun.LastScreen(EditorRun().Run(Editor + "call LevelEditor.ShowLogs\nwait 1\nscreen\nquit"));
-        Assert.Contains("labelLogs: Error loading Log : Cannot", stopped);
+        var stopped = EditorRun();
+        stopped.Environment["UNITY_HOST_MAP"] = map;
+        Assert.Contains("labelLogs: Error loading Log : Cannot connect to destination host", stopped.Run(Editor + "call LevelEditor.ShowLogs\nwait 1\nscreen\nquit"));
     }
 
     [Fact]
