@@ -83,6 +83,25 @@ public static class Commands
         }
     }
 
+    // The mouse pressed at one point, moved to another over a few frames and released; the given keys are held
+    // until the frame before the release.
+    static void MouseDrag(string[] args)
+    {
+        var keys = args.Skip(4).Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToList();
+        for (int i = 0; i <= 10; i++)
+        {
+            if (i < 10)
+            {
+                keys.ForEach(Engine.PressKey);
+            }
+
+            Engine.Hold(Number(args[0]) + (Number(args[2]) - Number(args[0])) * i / 10, Number(args[1]) + (Number(args[3]) - Number(args[1])) * i / 10);
+            Engine.Step();
+        }
+
+        Engine.Step();
+    }
+
     static void Call(string text)
     {
         var parts = text.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
@@ -96,10 +115,17 @@ public static class Commands
         method.Invoke(method.IsStatic ? null : Instance(type, target.Length > 1 ? target[0] : null), values);
     }
 
-    // A mouse drag of the named object to that world point: it begins on the object, moves, stays while the physics
+    // "drag x1 y1 x2 y2 [KeyCode...]" is a mouse drag across the world; "drag Name x y" a mouse drag of the named object
+    // to that world point: it begins on the object, moves, stays while the physics
     // steps, and ends there.
     static void Drag(string[] words)
     {
+        if (float.TryParse(words[0], NumberStyles.Float, CultureInfo.InvariantCulture, out _))
+        {
+            MouseDrag(words);
+            return;
+        }
+
         var dragged = Objects().First(go => go.name == words[0]);
         var to = new PointerEventData { position = new Vector2(Number(words[1]), Number(words[2])) };
         Engine.Send(dragged, "OnBeginDrag", new PointerEventData { position = dragged.transform.position });

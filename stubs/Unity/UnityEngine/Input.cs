@@ -8,6 +8,8 @@ namespace UnityEngine
         internal static readonly HashSet<KeyCode> pendingKeys = new HashSet<KeyCode>();
         internal static Vector3? pendingClick;
         internal static Vector3? pendingMove;
+        // The mouse held at a point this frame (a drag): pressed at the first such frame, released after the last.
+        internal static Vector3? pendingHold;
         private static HashSet<KeyCode> held = new HashSet<KeyCode>();
         private static HashSet<KeyCode> down = new HashSet<KeyCode>();
         private static HashSet<KeyCode> up = new HashSet<KeyCode>();
@@ -74,12 +76,14 @@ namespace UnityEngine
             held = new HashSet<KeyCode>(pendingKeys);
             down = new HashSet<KeyCode>(pendingKeys);
             pendingKeys.Clear();
-            mouseUp = mouseHeld;
-            mouseHeld = mouseDown = pendingClick.HasValue;
+            bool stillHeld = mouseHeld && pendingHold.HasValue;
+            mouseUp = mouseHeld && !stillHeld;
+            mouseHeld = pendingClick.HasValue || pendingHold.HasValue;
+            mouseDown = mouseHeld && !stillHeld;
             Vector3 last = mousePos;
-            mousePos = pendingClick ?? pendingMove ?? mousePos;
+            mousePos = pendingClick ?? pendingHold ?? pendingMove ?? mousePos;
             mouseDelta = mousePos - last;
-            pendingClick = pendingMove = null;
+            pendingClick = pendingHold = pendingMove = null;
         }
 
         internal static void EndFrame()
