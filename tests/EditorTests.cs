@@ -35,6 +35,17 @@ public class EditorTests
     }
 
     [Fact]
+    public void PlaySavesAndPlaysTheLevelFromTheEditorAndItsEndReturnsThere()
+    {
+        var run = EditorRun();
+        var screens = Screens(run.Run(Editor + "drag 500 -300 0 0\n" + SaveAsSlot + "2\nwait 1\ncall LevelEditor.PlayLevel\nwait 5\nscreen\ncall Level.EndTurn\nwait 3\nscreen\nquit"));
+        Assert.StartsWith("level", screens[0]);
+        Assert.Single(LevelTests.Pile(screens[0], "MesaGameObject"));
+        Assert.StartsWith("editor", screens[1]);
+        Assert.True(File.Exists(Path.Combine(Levels(run), "002.txt")));
+    }
+
+    [Fact]
     public void ALevelIsBuiltWithSpecialCardsDeckCardsTheSelectionKeysTheGridAndTheBackground()
     {
         var run = EditorRun();

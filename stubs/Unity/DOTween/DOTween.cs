@@ -49,9 +49,10 @@ namespace DG.Tweening
 
     public static class TweenExtensions
     {
+        // As DOTween, a null tween is let be.
         public static void Kill(this Tween t, bool complete = false)
         {
-            t.Kill(complete);
+            t?.Kill(complete);
         }
     }
 
