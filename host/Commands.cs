@@ -160,9 +160,10 @@ public static class Commands
     // The object that holds the last member of Type.member.member...; a static class holds its members itself.
     static (object, Type, string) Path(string text)
     {
-        var path = text.Split('.');
+        var named = text.Split('/'); // [object name/]Type.field...
+        var path = named[named.Length - 1].Split('.');
         var type = GameType(path[0]);
-        object target = type.IsAbstract && type.IsSealed ? null : Instance(type);
+        object target = type.IsAbstract && type.IsSealed ? null : Instance(type, named.Length > 1 ? named[0] : null);
         for (int i = 1; i < path.Length - 1; i++)
         {
             target = Get(target, type, path[i]);

@@ -234,4 +234,12 @@ public class LevelTests
         Assert.Contains("dialogMistake", screen);
         Assert.Contains("label: Finish the level without a mistake.", screen);
     }
+
+    [Fact]
+    public void TheCardsShowTheCharactersTheCustomizedDeckPutsOnTheirNumbers()
+    {
+        var output = Player(2, 2, ", \"CardCharConfig\": { \"Card7\": 5 }").Run(ToTheLevel + "\nget 7_S/Card.CardChar.sprite.name\nget 6_H/Card.CardChar.sprite.name\nquit");
+        Assert.Contains("7_S/Card.CardChar.sprite.name = char_05\n", output);
+        Assert.Contains("6_H/Card.CardChar.sprite.name = char_07\n", output);
+    }
 }

@@ -27,4 +27,42 @@ public class RulesTests
 
         Assert.Equal(4, save.TotalStars);
     }
+
+    static Card CardOf(int number)
+    {
+        var card = new UnityEngine.GameObject("Card").AddComponent<Card>();
+        card.Info = new CardSave { CardNumber = number };
+        return card;
+    }
+
+    [Fact]
+    public void ACardPlaysOnOneAboveOrBelowAndAceAndKingWrap()
+    {
+        Assert.True(CardOf(7).CombinaCom(CardOf(8)));
+        Assert.True(CardOf(7).CombinaCom(CardOf(6)));
+        Assert.False(CardOf(7).CombinaCom(CardOf(9)));
+        Assert.True(CardOf(1).CombinaCom(CardOf(13)));
+        Assert.True(CardOf(13).CombinaCom(CardOf(1)));
+        Assert.False(CardOf(12).CombinaCom(CardOf(1)));
+    }
+
+    [Fact]
+    public void ReplayingALevelKeepsItsBestStars()
+    {
+        new UnityEngine.GameObject("CardBoard").AddComponent<CardBoard>();
+        var player = new Player("Ana");
+        player.SaveData.UnlockedLevel = 3;
+        player.SaveData.Level(1).Stars = 2;
+
+        CardBoard.instance.Stats.TotalStars = 1;
+        player.NextLevel();
+        Assert.Equal(2, player.SaveData.Level(1).Stars);
+
+        player.SaveData.ActiveLevel = 1;
+        CardBoard.instance.Stats.TotalStars = 3;
+        player.NextLevel();
+        Assert.Equal(3, player.SaveData.Level(1).Stars);
+        Assert.True(player.SaveData.Level(1).Completed);
+        Assert.Equal(3, player.SaveData.UnlockedLevel);
+    }
 }
