@@ -12,6 +12,7 @@ public static partial class Scenes
         level.btEndTurn.gameObject.SetActive(false);
         level.dialogHelp = Form<formHelp>(level, "dialogHelp");
         level.dialogHelp.gameObject.AddComponent<Button>();
+        level.dialogHelp.gameObject.AddComponent<Image>();
         level.dialogHelp.BlackCardBoard = Child<Image>(Child<RectTransform>(level.dialogHelp.gameObject, "BlackPanel").gameObject, "BlackCardBoard");
         level.dialogNewBooster = Form<formNewBooster>(level, "dialogNewBooster");
         level.BuyBooster = Form<BuyBooster>(level, "BuyBooster");
@@ -30,7 +31,9 @@ public static partial class Scenes
         cardBoard.DeckPowerUpsGameObject.transform.localPosition = new Vector3(250, -350, 0);
 
         Root<LevelBoosters>("LevelBoosters");
-        Root<LevelHelp>("LevelHelp");
+        var help = Root<LevelHelp>("LevelHelp");
+        help.ArrowHelp = Child<SpriteRenderer>(help.gameObject, "ArrowHelp");
+        help.ArrowHelp.gameObject.SetActive(false);
         var tasks = Root<BoardTasks>("BoardTasks");
         tasks.gameObject.AddComponent<Button>();
 
