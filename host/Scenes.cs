@@ -56,6 +56,7 @@ public static partial class Scenes
         {
             var card = Root<Card>("Card");
             card.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(100, 140);
+            CardEffects(card);
             Engine.SetTag(card.gameObject, "Card");
             return card.gameObject;
         });
@@ -71,7 +72,7 @@ public static partial class Scenes
             Engine.DefinePrefab("Prefabs/Backgrounds/" + name, () => Root<SpriteRenderer>(name).gameObject);
         }
 
-        Pooled<BombExplode>("ExplodeBomb", go => go.AddComponent<BoxCollider2D>());
+        Pooled<BombExplode>("ExplodeBomb", go => go.AddComponent<BoxCollider2D>().size = new Vector2(300, 300));
         Pooled<RocketExplode>("Rocket", go => go.AddComponent<BoxCollider2D>());
         Pooled<CoinBonus>("CoinBonus");
         Pooled<CoinBonusText>("CoinBonusText");

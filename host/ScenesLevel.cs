@@ -29,8 +29,7 @@ public static partial class Scenes
         cardBoard.DeckPowerUpsGameObject = Child<Transform>(cardBoard.gameObject, "DeckPowerUpsGameObject").gameObject;
         cardBoard.DeckPowerUpsGameObject.transform.localPosition = new Vector3(250, -350, 0);
 
-        Root<LevelBoosters>("LevelBoosters");
-        Root<LevelHelp>("LevelHelp");
+        BoostersScene(level, cardBoard, Root<LevelBoosters>("LevelBoosters"), Root<LevelHelp>("LevelHelp"));
         var tasks = Root<BoardTasks>("BoardTasks");
         tasks.gameObject.AddComponent<Button>();
 
