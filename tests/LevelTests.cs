@@ -21,7 +21,7 @@ public class LevelTests
 
     public const string ToTheLevel = "wait 5\ncall MainMenu.Play\nwait 2\ncall Cemetery.Play\nwait 4";
 
-    static JObject SaveData(HostRun game) => (JObject)JObject.Parse(File.ReadAllText(game.SaveFile))["playerList"][0]["SaveData"];
+    public static JObject SaveData(HostRun game) => (JObject)JObject.Parse(File.ReadAllText(game.SaveFile))["playerList"][0]["SaveData"];
 
     // The table as the player sees it: the names of the cards in a pile of the last screen.
     public static List<string> Pile(string screen, string pile)

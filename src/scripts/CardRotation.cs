@@ -730,6 +730,25 @@ public class Card : MonoBehaviour
         if (CheckHasCardsOnTop())
 			return;
 
+        // A key or hammer the player holds, with several locks or rocks on the table, goes to the one he picks.
+        if (CardBoard.instance.UsingKey && Info.IsLockedNeedKey)
+        {
+            KeyUnlock.Unlock(CardBoard.instance.UsingKey.transform.position, this);
+            CardBoard.instance.CanUseUndowNow = false;
+            CardBoard.instance.UsingKey.Kill();
+            CardBoard.instance.UsingKey = null;
+            return;
+        }
+
+        if (CardBoard.instance.UsingHammer && Info.IsWithRockObstacle)
+        {
+            Hammer.UseHammer(CardBoard.instance.UsingHammer.transform.position, this);
+            CardBoard.instance.CanUseUndowNow = false;
+            CardBoard.instance.UsingHammer.Kill();
+            CardBoard.instance.UsingHammer = null;
+            return;
+        }
+
 
         if (Info.Obstacle == "lock")
         {

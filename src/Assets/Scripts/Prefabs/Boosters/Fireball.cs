@@ -18,7 +18,7 @@ public class Fireball : MonoBehaviour
         if (Fire.particleCount <= 0 && !Playing) PoolManager.Pools["level"].Despawn(transform);
     }
 
-    public void Spawned()
+    public void OnSpawned()
     {
         Playing = true;
     }
