@@ -73,4 +73,67 @@ public class BoosterTests
         Assert.Contains("CardBoard.CrystallBallCards.Count = 5", output);
         Assert.All(LevelTests.SaveData(game)["BoostersSave"].Where(b => (int)b["CardType"] != (int)CardType.Undo), b => Assert.Equal(0, (int)b["Qtde"]));
     }
+
+    [Fact]
+    public void BuyingABoosterSpendsItsPriceOrShowsThatThereIsNotEnough()
+    {
+        var game = LevelTests.Player(6, 6, ", \"Diamond\": 500, \"BoostersSave\": [ { \"CardType\": 3, \"Qtde\": 0, \"Locked\": false } ]");
+        var screen = game.Screen(LevelTests.ToTheLevel + "\ncall LevelBooster.ClickBooster\nwait 1");
+        Assert.Contains("BoosterTitle: Joker", screen);
+        Assert.Contains("BoosterPrice1: <sprite=2> 100\n", screen);
+        Assert.Contains("BoosterPrice2: <sprite=2> 180\n", screen);
+        Assert.Contains("BoosterPrice5: <sprite=2> 400\n", screen);
+
+        screen = game.Screen("call BuyBooster.Buy5\nwait 1");
+        Assert.DoesNotContain("BoosterTitle", screen);
+        Assert.Contains("labelQtde: 5", Booster(screen, "Joker"));
+
+        screen = game.Screen("call LevelBooster.ShowInfo\nwait 1\ncall BuyBooster.Buy2\nwait 1");
+        Assert.Contains("BoosterPrice2NotEnoughCoins: Not enough diamonds", screen);
+        Assert.DoesNotContain("BoosterPrice1NotEnoughCoins", screen);
+        game.Run("quit");
+        Assert.Equal(100, (int)LevelTests.SaveData(game)["Diamond"]);
+        Assert.Equal(5, (int)LevelTests.SaveData(game)["BoostersSave"].Single(b => (int)b["CardType"] == (int)CardType.Joker)["Qtde"]);
+    }
+
+    [Fact]
+    public void TheCheatKeyUUnlocksEveryBoosterInACheatBuild()
+    {
+        var screen = LevelTests.Player(6, 6).Config("CheatMode", "true").Screen(LevelTests.ToTheLevel + "\nkey U\nwait 1");
+        Assert.All(Enumerable.Range((int)CardType.Joker, 10), t => Assert.Contains("labelQtde", Booster(screen, ((CardType)t).ToString())));
+        Assert.DoesNotContain("PadLock", screen);
+    }
+
+    [Fact]
+    public void UndoReturnsTheLastPlayedCardToTheTable()
+    {
+        var game = LevelTests.Player(6, 6, Boosters(1));
+        var screen = game.Screen(LevelTests.ToTheLevel + "\n" + Use("Joker") + "1\nclick 0 -20\nwait 1");
+        var played = LevelTests.Pile(screen, "DeckViradoGameObject").Last();
+        Assert.DoesNotContain(played, LevelTests.Pile(screen, "MesaGameObject"));
+
+        screen = game.Screen(Use("Undo") + "2");
+        Assert.Contains(played, LevelTests.Pile(screen, "MesaGameObject"));
+        Assert.Equal("joker", LevelTests.Pile(screen, "DeckViradoGameObject").Last());
+        Assert.DoesNotContain("labelQtde", Booster(screen, "Undo"));
+    }
+
+    [Fact]
+    public void AFirstTimeHelpShowsOncePerPlayerAndIsSaved()
+    {
+        var game = LevelTests.Player(4, 4);
+        var screen = game.Screen(LevelTests.ToTheLevel + "\nwait 1");
+        Assert.Contains("label: Dynamite blows up the cards around it.", screen);
+        Assert.Contains("ArrowHelp", screen);
+        var mesa = LevelTests.Pile(screen, "MesaGameObject");
+
+        // The dynamite, brought in front of the help, can be clicked: the help closes and the card beside it burns.
+        screen = game.Screen("click 250 -20\nwait 3");
+        Assert.DoesNotContain("dialogHelp", screen);
+        Assert.Equal(mesa.Take(4), LevelTests.Pile(screen, "MesaGameObject"));
+        game.Run("quit");
+        Assert.True((bool)LevelTests.SaveData(game)["PlayerHelp"]["Dynamite"]);
+
+        Assert.DoesNotContain("dialogHelp", game.Screen(LevelTests.ToTheLevel + "\nwait 1"));
+    }
 }
