@@ -65,7 +65,7 @@ public static class Commands
         }
         catch (Exception e)
         {
-            Console.WriteLine("Command failed: " + (e is TargetInvocationException ? e.InnerException : e));
+            Console.WriteLine("Command failed: " + (e is TargetInvocationException ? e.InnerException : e).Message);
         }
 
         return true;

@@ -1,5 +1,6 @@
 // What the missing "level" scene file held for the boosters and the special cards: the boosters bar with one
 // LevelBooster for each booster card, the buy, new-booster and help dialogs' parts, and CardBoard's tools.
+using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -22,7 +23,7 @@ public static partial class Scenes
         bar.ScrollRect.content.sizeDelta = new Vector2(2100, 150);
         bar.BoosterName = Child<CanvasGroup>(bar.gameObject, "BoosterName");
         bar.BoosterName.gameObject.SetActive(false);
-        bar.Boosters = new System.Collections.Generic.List<LevelBooster>();
+        bar.Boosters = new List<LevelBooster>();
         foreach (var type in BoosterTypes)
         {
             var booster = Child<LevelBooster>(bar.ScrollRect.content.gameObject, "Booster_" + type);

@@ -8,14 +8,14 @@ public class BoosterTests
     static string Boosters(int qtde) => ", \"BoostersSave\": [" + string.Join(", ", Enumerable.Range((int)CardType.Joker, 10)
         .Select(t => $"{{ \"CardType\": {t}, \"Qtde\": {qtde}, \"Locked\": false, \"ShowedUnlockedMessage\": true }}")) + "]";
 
+    // The cemetery's dialog that shows from level 10 on, seen.
+    const string Replayed = ", \"PlayerDialog\": { \"Dialogs\": [ \"replaylevel\" ] }";
+
     static string Use(string booster) => $"call LevelBoosters.ShowUseInfo Booster_{booster}\ncall LevelBoosters.UseBooster\nwait ";
 
-    // A card's block in the screen: its line and its children's.
-    static string Card(string screen, string name)
-    {
-        var lines = screen.Split('\n').SkipWhile(l => l != "    " + name).ToList();
-        return string.Join("\n", lines.Take(1).Concat(lines.Skip(1).TakeWhile(l => l.StartsWith("      "))));
-    }
+    // The parts of a table card that show in the screen.
+    static string[] Card(string screen, string name) => screen.Split('\n').SkipWhile(l => l != "    " + name).Skip(1)
+        .TakeWhile(l => l.StartsWith("      ")).Select(l => l.Trim()).ToArray();
 
     static string Booster(string screen, string type) => string.Join("\n", screen.Split('\n')
         .SkipWhile(l => l != "      Booster_" + type).Skip(1).TakeWhile(l => l.StartsWith("        ")));
@@ -24,9 +24,10 @@ public class BoosterTests
     public void ABoosterCardOnTheTableUnlocksItsBoosterAndOneInTheTrayPlaysAsAWildcard()
     {
         var game = LevelTests.Player(6, 6, ", \"PowerUps\": [ { \"CardType\": 3, \"CardNumber\": -1 } ]");
-        var screen = game.Screen(LevelTests.ToTheLevel + "\nkey U\nclick 250 -150\nwait 3");
+        var screen = game.Screen(LevelTests.ToTheLevel + "\nkey U\ncall LevelBooster.ClickBooster\nclick 250 -150\nwait 3");
         Assert.Contains("labelBooster: Extra Cards", screen);
         Assert.DoesNotContain("labelQtde", screen);
+        Assert.DoesNotContain("BoosterNameText: Joker", screen);
 
         screen = game.Screen("call formNewBooster.Close\nwait 1");
         Assert.DoesNotContain("dialogNewBooster", screen);
@@ -60,7 +61,7 @@ public class BoosterTests
         Assert.Equal(mesa.Take(4).Select(c => c.Split('_')[0] + "_" + other[System.Array.IndexOf(other, c.Split('_')[1]) ^ 1]), LevelTests.Pile(screen, "MesaGameObject").Take(4));
         Assert.DoesNotContain("  btUse", screen);
         mesa = LevelTests.Pile(screen, "MesaGameObject");
-        screen = game.Screen("call LevelBoosters.Close\nwait 0.1\ncall LevelBoosters.ShowUseInfo Booster_Sword\nclick -120 -20\nwait 2\n"
+        screen = game.Screen("call LevelBoosters.Close\nwait 0.3\ncall LevelBoosters.ShowUseInfo Booster_Sword\nclick -120 -20\nwait 2\n"
                              + "call LevelBoosters.ShowUseInfo Booster_MagicWand\nclick 120 -20\nwait 3");
         Assert.DoesNotContain(mesa[2], LevelTests.Pile(screen, "MesaGameObject"));
         Assert.DoesNotContain("ObstacleSprite", Card(screen, mesa[4]));
@@ -135,5 +136,92 @@ public class BoosterTests
         Assert.True((bool)LevelTests.SaveData(game)["PlayerHelp"]["Dynamite"]);
 
         Assert.DoesNotContain("dialogHelp", game.Screen(LevelTests.ToTheLevel + "\nwait 1"));
+    }
+
+    [Fact]
+    public void RocketsAndTheTeslaClearTheCardsTheyHitAndAKeyOpensTheLock()
+    {
+        var screen = LevelTests.Player(11, 11, Replayed + ", \"PlayerHelp\": { \"Rocket\": true }").Screen(LevelTests.ToTheLevel + "\nclick 250 -20\nwait 3");
+        Assert.Equal(2, LevelTests.Pile(screen, "MesaGameObject").Count);
+
+        var game = LevelTests.Player(6, 6);
+        var mesa = LevelTests.Pile(game.Screen(LevelTests.ToTheLevel), "MesaGameObject");
+        var output = game.Run("click 250 20\nwait 5\nscreen\nquit");
+        Assert.Equal(3, output.Split("Sound: sfx_cardburn").Length - 1);
+        Assert.Equal(new[] { mesa[0], mesa[1], "extracards" }, LevelTests.Pile(HostRun.LastScreen(output), "MesaGameObject"));
+
+        game = LevelTests.Player(5, 5, ", \"PlayerHelp\": { \"KeyLock\": true }");
+        mesa = LevelTests.Pile(game.Screen(LevelTests.ToTheLevel), "MesaGameObject");
+        Assert.Contains("ObstacleSprite", Card(game.Screen("wait 1"), mesa[2]));
+        screen = game.Screen("click 250 -150\nwait 6");
+        Assert.DoesNotContain("key", LevelTests.Pile(screen, "MesaGameObject"));
+        Assert.DoesNotContain("ObstacleSprite", Card(screen, mesa[2]));
+    }
+
+    [Fact]
+    public void CoinAndCharacterCardsPayLessAndAreNotCollectedAgainOnceFound()
+    {
+        // The character card keeps the name of the card prefab.
+        var game = LevelTests.Player(10, 10, Replayed);
+        Assert.Contains("Card(Clone)", LevelTests.Pile(game.Screen(LevelTests.ToTheLevel), "MesaGameObject"));
+        game.Run("click 250 20\nwait 1\nclick 250 -150\nwait 3\nquit");
+        Assert.Equal(200, (int)LevelTests.SaveData(game)["Gold"]);
+        Assert.Single(LevelTests.SaveData(game)["CharacterFoundList"], c => (string)c == "char_02");
+
+        var mesa = LevelTests.Pile(game.Screen(LevelTests.ToTheLevel), "MesaGameObject");
+        Assert.DoesNotContain("Card(Clone)", mesa);
+        game.Run("click 250 -150\nwait 3\nquit");
+        Assert.Equal(220, (int)LevelTests.SaveData(game)["Gold"]);
+    }
+
+    [Fact]
+    public void ObstaclesGoAsTheirKeyHammerWaterOrMatchingCardComes()
+    {
+        // With two locks on the table, the key opens the one the player picks.
+        var game = LevelTests.Player(12, 12, Replayed + ", \"PlayerHelp\": { \"KeyLock\": true }");
+        var mesa = LevelTests.Pile(game.Screen(LevelTests.ToTheLevel), "MesaGameObject");
+        var screen = game.Screen("click 250 20\nwait 1\nclick 120 -20\nwait 6");
+        Assert.DoesNotContain("ObstacleSprite", Card(screen, mesa[4]));
+        Assert.Contains("ObstacleSprite", Card(screen, mesa[2]));
+
+        // A rock takes two blows.
+        game = LevelTests.Player(7, 7, ", \"PlayerHelp\": { \"HammerRock\": true }");
+        mesa = LevelTests.Pile(game.Screen(LevelTests.ToTheLevel), "MesaGameObject");
+        screen = game.Screen("click 250 20\nwait 1.5");
+        Assert.Contains("ObstacleSprite", Card(screen, mesa[4]));
+        screen = game.Screen("click 250 -150\nwait 1.5");
+        Assert.DoesNotContain("ObstacleSprite", Card(screen, mesa[4]));
+        Assert.DoesNotContain("hammer", LevelTests.Pile(screen, "MesaGameObject"));
+
+        // Playing the water card puts out the fire; a card that matches the face-up one frees the rooted card.
+        game = LevelTests.Player(8, 9, Boosters(1) + ", \"PlayerHelp\": { \"WaterFire\": true }");
+        mesa = LevelTests.Pile(game.Screen(LevelTests.ToTheLevel), "MesaGameObject");
+        Assert.Contains("FireAnimation", Card(game.Screen(Use("Joker") + "1"), mesa[3]));
+        screen = game.Screen("click -120 -20\nwait 2");
+        Assert.DoesNotContain("FireAnimation", Card(screen, mesa[3]));
+
+        game = LevelTests.Player(9, 9, Replayed + Boosters(1) + ", \"PlayerHelp\": { \"Vine\": true }");
+        mesa = LevelTests.Pile(game.Screen(LevelTests.ToTheLevel), "MesaGameObject");
+        Assert.Contains("ObstacleSprite", Card(game.Screen(Use("Joker") + "1"), mesa[3]));
+        screen = game.Screen("click 0 -20\nwait 2");
+        Assert.DoesNotContain("ObstacleSprite", Card(screen, mesa[3]));
+        Assert.Contains(mesa[3], LevelTests.Pile(screen, "MesaGameObject"));
+    }
+
+    [Fact]
+    public void ABoosterWithoutTargetsIsRefusedAndKept()
+    {
+        var game = LevelTests.Player(6, 6, Boosters(1));
+        var screen = game.Screen(LevelTests.ToTheLevel + "\ncall LevelBoosters.ShowUseInfo Booster_Undo\nwait 0.1");
+        Assert.Contains("BoosterInfoText: There is nothing to undo.", screen);
+        Assert.DoesNotContain("  btUse", screen);
+
+        var mesa = LevelTests.Pile(screen, "MesaGameObject");
+        screen = game.Screen("call LevelBoosters.Close\nwait 0.3\ncall LevelBoosters.ShowUseInfo Booster_MagicWand\nclick 0 -20\nwait 2\ncall LevelBoosters.Close\nwait 0.1\n"
+                             + Use("CrystalBall") + "2.5\ncall LevelBoosters.ShowUseInfo Booster_CrystalBall\nwait 0.1");
+        Assert.DoesNotContain("  btUse", screen);
+        Assert.Equal(mesa, LevelTests.Pile(screen, "MesaGameObject"));
+        Assert.Contains("labelQtde: 1", Booster(screen, "MagicWand"));
+        Assert.Contains("labelQtde: 1", Booster(screen, "Undo"));
     }
 }
