@@ -53,6 +53,7 @@ public static partial class Scenes
             var card = Root<Card>("Card");
             card.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(100, 140);
             card.gameObject.AddComponent<CardDragGridEditor>();
+            CardEffects(card);
             Engine.SetTag(card.gameObject, "Card");
             return card.gameObject;
         });
@@ -61,7 +62,7 @@ public static partial class Scenes
         Engine.DefinePrefab("Prefabs/Task", () => Root<BoardTask>("Task").gameObject);
         EditorPrefabs();
 
-        Pooled<BombExplode>("ExplodeBomb", go => go.AddComponent<BoxCollider2D>());
+        Pooled<BombExplode>("ExplodeBomb", go => go.AddComponent<BoxCollider2D>().size = new Vector2(300, 300));
         Pooled<RocketExplode>("Rocket", go => go.AddComponent<BoxCollider2D>());
         Pooled<CoinBonus>("CoinBonus");
         Pooled<CoinBonusText>("CoinBonusText");

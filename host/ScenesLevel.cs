@@ -30,10 +30,7 @@ public static partial class Scenes
         cardBoard.DeckPowerUpsGameObject = Child<Transform>(cardBoard.gameObject, "DeckPowerUpsGameObject").gameObject;
         cardBoard.DeckPowerUpsGameObject.transform.localPosition = new Vector3(250, -350, 0);
 
-        Root<LevelBoosters>("LevelBoosters");
-        var help = Root<LevelHelp>("LevelHelp");
-        help.ArrowHelp = Child<SpriteRenderer>(help.gameObject, "ArrowHelp");
-        help.ArrowHelp.gameObject.SetActive(false);
+        BoostersScene(level, cardBoard, Root<LevelBoosters>("LevelBoosters"), Root<LevelHelp>("LevelHelp"));
         var tasks = Root<BoardTasks>("BoardTasks");
         tasks.gameObject.AddComponent<Button>();
 
