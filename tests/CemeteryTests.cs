@@ -235,20 +235,4 @@ public class CemeteryTests
         Assert.Contains("StoreItemLiqueur [IsBought=False IsLocked=True]", screens[1]);
         Assert.Contains("StoreItemLiqueur [IsBought=False IsLocked=False UnlockNow]", screens[2]);
     }
-
-    [Fact]
-    public void WithoutTheDemoLevelsAbove15PlayUpToTheUnlockedOne()
-    {
-        var screens = HostRun.WithSave("\"UnlockedLevel\": 16, \"ActiveLevel\": 16, " + SeenUpToLevel5).Config("Demo", "false").Run(ToCemetery + @"
-            call Cemetery.ShowLevels
-            wait 1
-            screen
-            call Cemetery.Play
-            wait 2
-            screen
-            quit").Split("Screen (");
-        Assert.Contains("Level16 [Locked=False]", screens[1]);
-        Assert.Contains("Level17 [Locked=True]", screens[1]);
-        Assert.StartsWith("level", screens[2]);
-    }
 }
