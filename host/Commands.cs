@@ -116,8 +116,7 @@ public static class Commands
     }
 
     // "drag x1 y1 x2 y2 [KeyCode...]" is a mouse drag across the world; "drag Name x y" a mouse drag of the named object
-    // to that world point: it begins on the object, moves, stays while the physics
-    // steps, and ends there.
+    // to that world point: it begins on the object, moves, stays while the physics steps, and ends there.
     static void Drag(string[] words)
     {
         if (float.TryParse(words[0], NumberStyles.Float, CultureInfo.InvariantCulture, out _))
@@ -126,7 +125,7 @@ public static class Commands
             return;
         }
 
-        var dragged = Objects().First(go => go.name == words[0]);
+        var dragged = (GameObject)Parse(words[0], typeof(GameObject));
         var to = new PointerEventData { position = new Vector2(Number(words[1]), Number(words[2])) };
         Engine.Send(dragged, "OnBeginDrag", new PointerEventData { position = dragged.transform.position });
         Engine.Send(dragged, "OnDrag", to);
@@ -258,9 +257,10 @@ public static class Commands
         }
 
         var animator = t.GetComponent<Animator>();
-        if (animator != null && Engine.Parameters(animator) != "")
+        var parameters = animator != null ? Engine.Parameters(animator) : "";
+        if (parameters != "")
         {
-            text.Append(" [").Append(Engine.Parameters(animator)).Append(']');
+            text.Append(" [").Append(parameters).Append(']');
         }
 
         var scroll = t.GetComponent<UnityEngine.UI.ScrollRect>();

@@ -38,7 +38,6 @@ public static partial class Scenes
         buy.BoosterPrice1NotEnoughCoins = NotEnough(buy, "BoosterPrice1NotEnoughCoins");
         buy.BoosterPrice2NotEnoughCoins = NotEnough(buy, "BoosterPrice2NotEnoughCoins");
         buy.BoosterPrice5NotEnoughCoins = NotEnough(buy, "BoosterPrice5NotEnoughCoins");
-        level.dialogHelp.BlackCardBoard.transform.parent.gameObject.SetActive(false);
         help.ArrowHelp = Child<SpriteRenderer>(help.gameObject, "ArrowHelp");
         help.ArrowHelp.gameObject.SetActive(false);
         help.ArrowHelp2 = Child<SpriteRenderer>(help.gameObject, "ArrowHelp2");

@@ -14,6 +14,7 @@ public static partial class Scenes
         level.dialogHelp.gameObject.AddComponent<Button>();
         level.dialogHelp.gameObject.AddComponent<Image>();
         level.dialogHelp.BlackCardBoard = Child<Image>(Child<RectTransform>(level.dialogHelp.gameObject, "BlackPanel").gameObject, "BlackCardBoard");
+        level.dialogHelp.BlackCardBoard.transform.parent.gameObject.SetActive(false);
         level.dialogNewBooster = Form<formNewBooster>(level, "dialogNewBooster");
         level.BuyBooster = Form<BuyBooster>(level, "BuyBooster");
         level.dialogMistake = Form<formMistake>(level, "dialogMistake");
@@ -21,8 +22,7 @@ public static partial class Scenes
         var cardBoard = Root<CardBoard>("CardBoard");
         cardBoard.SpriteAtlas = new SpriteAtlas();
         cardBoard.gameObject.AddComponent<Thinksquirrel.CShake.CameraShake>();
-        cardBoard.MesaGameObject = new GameObject("MesaGameObject");
-        cardBoard.MesaGameObject.transform.SetParent(cardBoard.transform);
+        cardBoard.MesaGameObject = Child<Transform>(cardBoard.gameObject, "MesaGameObject").gameObject;
         cardBoard.DeckGameObject = Child<Transform>(cardBoard.gameObject, "DeckGameObject").gameObject;
         cardBoard.DeckGameObject.transform.localPosition = new Vector3(-300, -350, 0);
         cardBoard.DeckViradoGameObject = Child<Transform>(cardBoard.gameObject, "DeckViradoGameObject").gameObject;

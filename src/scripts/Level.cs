@@ -51,10 +51,12 @@ public class Level : MonoBehaviour
             return;
         }
 
-        var semJogada = cardBoard.Deck.Count == 0 && cardBoard.DeckPowerUps.Count == 0 &&
-                        !cardBoard.Mesa.Any(c => c.gameObject.activeSelf && !c.HasCardOnTop && c.PodeCombinar() &&
-                                                 (c.Info.CardType != CardType.Card || (cardBoard.CartaDeckVirado() && cardBoard.CartaDeckVirado().CombinaCom(c))));
-        if (semJogada && !btEndTurn.gameObject.activeSelf)
+        if (btEndTurn.gameObject.activeSelf || cardBoard.Deck.Count > 0 || cardBoard.DeckPowerUps.Count > 0)
+            return;
+
+        var cartaVirada = cardBoard.CartaDeckVirado();
+        if (!cardBoard.Mesa.Any(c => c.gameObject.activeSelf && !c.HasCardOnTop && c.PodeCombinar() &&
+                                     (c.Info.CardType != CardType.Card || (cartaVirada && cartaVirada.CombinaCom(c)))))
         {
             btEndTurn.gameObject.SetActive(true);
             btEndTurn.alpha = 0;
