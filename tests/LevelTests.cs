@@ -62,10 +62,10 @@ public class LevelTests
 
     // Plays a round as a player does: a free card that matches the face-up card, a free special card, else the deck.
     // Returns the screen once the round's cards are gone from the table, or once neither play is left.
-    public static string PlayRound(HostRun game, string screen, string levelFile)
+    public static string PlayRound(HostRun game, string screen, string levelFile, string roundStart = null)
     {
-        var layout = Layout(screen, levelFile);
-        var left = layout.Keys.ToList();
+        var layout = Layout(roundStart ?? screen, levelFile);
+        var left = layout.Keys.Intersect(Pile(screen, "MesaGameObject")).ToList();
         for (int turn = 0; turn < 80 && left.Count > 0; turn++)
         {
             var faceUp = Pile(screen, "DeckViradoGameObject").LastOrDefault();
@@ -75,8 +75,9 @@ public class LevelTests
                 break;
             }
 
-            screen = game.Screen((play != null ? Click(layout[play]) : DrawCard) + "\nwait 1");
-            left.Remove(play);
+            // A special card's work (the tesla's three strikes) ends before the next play.
+            screen = game.Screen((play != null ? Click(layout[play]) : DrawCard) + (play == null || Normal(play) ? "\nwait 1" : "\nwait 4"));
+            left = left.Where(c => c != play).Intersect(Pile(screen, "MesaGameObject")).ToList();
         }
 
         return screen;
@@ -201,10 +202,12 @@ public class LevelTests
     }
 
     [Fact]
-    public void ObjectivesShowAndTickOffAndTheFirstMistakeLosesNoMistakes()
+    public void ObjectivesShowAndTickOffAndTwoMistakesLoseNoMistakes()
     {
-        var game = Player(2, 2);
+        // The second round's joker found before, so that no new-booster dialog stops the play.
+        var game = Player(2, 2, ", \"SpecialCardsAlreadyFound\": [ \"2_250_20_Joker\" ]");
         var screen = game.Screen(ToTheLevel);
+        var roundStart = screen;
         Assert.Contains("label: Play 3 cards in a row (0/3).", screen);
         Assert.Contains("label: Finish the level without a mistake.", screen);
 
@@ -225,14 +228,27 @@ public class LevelTests
         Assert.DoesNotContain("dialogMistake", screen);
 
         // Drawing while a free card matches is a mistake too.
-        while (Chain(Pile(screen, "DeckViradoGameObject").Last(), left, layout).Count == 0)
+        string DrawOnAMatch()
         {
-            screen = game.Screen(DrawCard + "\nwait 1");
+            while (Chain(Pile(screen, "DeckViradoGameObject").Last(), left, layout).Count == 0)
+            {
+                screen = game.Screen(DrawCard + "\nwait 1");
+            }
+
+            return game.Screen(DrawCard + "\nwait 1");
         }
 
-        screen = game.Screen(DrawCard + "\nwait 1");
+        screen = DrawOnAMatch();
         Assert.Contains("dialogMistake", screen);
         Assert.Contains("label: Finish the level without a mistake.", screen);
+
+        // A second mistake brings the count back to 0: the level cleared is lost all the same.
+        screen = game.Screen("call dialogMistake/Dialog.CloseDialog\nwait 1");
+        PlayRound(game, DrawOnAMatch(), "002", roundStart);
+        Assert.Empty(Pile(PlayRound(game, game.Screen("wait 3"), "002b"), "MesaGameObject"));
+        game.Run("wait 8\nquit");
+        Assert.Equal(2, (int)game.Saved()["UnlockedLevel"]);
+        Assert.False((bool)game.Saved()["Progress"].First(p => (int)p["level"] == 2)["Completed"]);
     }
 
     [Fact]

@@ -21,6 +21,7 @@ public class Level : MonoBehaviour
 
     [Header("Runtime")]
     public bool Playing;
+    public bool MistakeMade;
 
     void Awake()
     {
@@ -42,6 +43,7 @@ public class Level : MonoBehaviour
     {
         var cardBoard = CardBoard.instance;
         TotalCardsDeck.text = cardBoard.Deck.Count.ToString();
+        MistakeMade |= cardBoard.Stats.Mistakes != 0;
         if (!Playing || !cardBoard.PlayingForMoreThanOneSecond() || cardBoard.Stats.PlusCardsAnimating > 0)
             return;
 
@@ -93,7 +95,7 @@ public class Level : MonoBehaviour
     {
         var cardBoard = CardBoard.instance;
         var progress = Main.main.Player.ActiveLevelProgress();
-        cardBoard.Stats.NoMistakes = cardBoard.Stats.Mistakes == 0;
+        cardBoard.Stats.NoMistakes = !MistakeMade && cardBoard.Stats.Mistakes == 0;
         BoardTasks.instance.CheckTasks();
         if (BoardTasks.instance.AllCompleted())
         {
