@@ -23,9 +23,9 @@ public class CemeteryTests
             call CemeteryDialogNoChar.Close
             wait 2
             quit").Split("Screen (");
-        Assert.Contains("labelDialogText: dialog1", screens[1]);
+        Assert.Contains("labelDialogText: Welcome to the cemetery!", screens[1]);
         Assert.Contains("Store FirstItem\n        FirstItem_02\n", screens[1]);
-        Assert.Contains("labelDialogText: help_play", screens[2]);
+        Assert.Contains("labelDialogText: Click Play to start the level.", screens[2]);
         Assert.Contains("ArrowHelp [Show]", screens[2]);
         Assert.Equal(new[] { "dialog1", "help_play" }, game.Saved()["PlayerDialog"]["Dialogs"].ToObject<string[]>());
 
@@ -195,8 +195,8 @@ public class CemeteryTests
             wait 1
             screen
             quit").Split("Screen (");
-        Assert.Contains("labelDialogText: dialog19", screens[1]);
-        Assert.Contains("labelDialogText: dialog20", screens[2]);
+        Assert.Contains("labelDialogText: You won all 100 levels, Ana!", screens[1]);
+        Assert.Contains("labelDialogText: The cemetery is ready. Farewell!", screens[2]);
         Assert.StartsWith("ending", screens[3]);
         Assert.StartsWith("credits", screens[4]);
         Assert.StartsWith("cemetery", screens[5]);
@@ -231,7 +231,7 @@ public class CemeteryTests
             wait 2
             screen
             quit").Split("Screen (");
-        Assert.Contains("labelDialogText: dialog15", screens[1]);
+        Assert.Contains("labelDialogText: Ana, new items are in the store!", screens[1]);
         Assert.Contains("StoreItemLiqueur [IsBought=False IsLocked=True]", screens[1]);
         Assert.Contains("StoreItemLiqueur [IsBought=False IsLocked=False UnlockNow]", screens[2]);
     }
