@@ -139,6 +139,12 @@ public static class Commands
         var parts = text.Split(' ', 2);
         var (target, type, last) = Path(parts[0]);
         var value = parts.Length > 1 ? parts[1] : "";
+        if (target is GameConfig)
+        {
+            Console.WriteLine("Refused: " + parts[0] + " is the build's config, set in GameConfig.json before building");
+            return;
+        }
+
         var field = type.GetField(last, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
         if (field != null)
         {

@@ -30,9 +30,9 @@ public static partial class Scenes
             cemetery.btCollection = Child<RectTransform>(Child<RectTransform>(cemetery.gameObject, "CollectionPanel").gameObject, "btCollection");
             cemetery.ScrollRect = Child<ScrollRect>(cemetery.gameObject, "ScrollRect");
             cemetery.ScrollRect.content = Child<RectTransform>(cemetery.ScrollRect.gameObject, "Content");
-            cemetery.FormBuyItem = Form<formBuyItem>(cemetery, "FormBuyItem");
-            cemetery.CemeteryDialog = Form<CemeteryDialog>(cemetery, "CemeteryDialog");
-            cemetery.CemeteryDialogNoChar = Form<CemeteryDialogNoChar>(cemetery, "CemeteryDialogNoChar");
+            cemetery.FormBuyItem = Form<formBuyItem>(cemetery, "FormBuyItem", ok: form => form.Buy);
+            cemetery.CemeteryDialog = Form<CemeteryDialog>(cemetery, "CemeteryDialog", dialog => dialog.ShowNext, dialog => dialog.ShowNext);
+            cemetery.CemeteryDialogNoChar = Form<CemeteryDialogNoChar>(cemetery, "CemeteryDialogNoChar", dialog => dialog.Close);
             cemetery.formLevels = Form<formLevels>(cemetery, "formLevels");
             CemeteryParts(cemetery);
         });
@@ -41,7 +41,13 @@ public static partial class Scenes
         Engine.DefineScene("credits", () => Root<Credits>("Credits"));
         Engine.DefineScene("crosspromotion", CrossPromotionScene);
         Engine.DefineScene("paywall", () => new GameObject("Paywall"));
-        Engine.DefineScene("ending", () => Root<Ending>("Ending"));
+        Engine.DefineScene("ending", () =>
+        {
+            var ending = Root<Ending>("Ending");
+            ending.EndingSprite = Child<SpriteRenderer>(ending.gameObject, "EndingSprite");
+            ending.EndingLabel = Child<TextMeshPro>(ending.gameObject, "EndingLabel");
+            ending.EndingLabel.text = "The altar is complete, the candles are lit and the marigold path is open: the dead have come home for the night. Thank you for playing!";
+        });
         DefinePrefabs();
     }
 
@@ -105,6 +111,7 @@ public static partial class Scenes
         var main = Root<Main>("Main");
         main.Config = Resources.Load<GameConfig>("GameConfig");
         main.BuildVersion = Child<TextMeshProUGUI>(Child<RectTransform>(main.gameObject, "BuildVersionPanel").gameObject, "BuildVersion");
+        main.BuildFPS = Child<TextMeshProUGUI>(main.BuildVersion.transform.parent.gameObject, "BuildFPS");
         main.SpriteAtlas = new SpriteAtlas();
         main.SpecialCardConfigList = new List<SpecialCardConfig>();
         foreach (var file in Directory.GetFiles(Path.Combine(System.AppContext.BaseDirectory, "Resources", "SpecialCards")))
@@ -112,6 +119,9 @@ public static partial class Scenes
             main.SpecialCardConfigList.Add(Resources.Load<SpecialCardConfig>("SpecialCards/" + Path.GetFileNameWithoutExtension(file)));
         }
 
+        main.formOptions = PlainDialog(main, "formOptions");
+        main.formQuitGame = PlainDialog(main, "formQuitGame");
+        main.formExtras = PlainDialog(main, "formExtras");
         main.formCardsCollection = Form<formCardsCollection>(main, "formCardsCollection");
         CardsCollection(main);
         main.gameObject.AddComponent<MasterAudio>();
@@ -120,12 +130,12 @@ public static partial class Scenes
     static void MainMenuScene()
     {
         var menu = Root<MainMenu>("MainMenu");
-        menu.formCreatePlayer = Form<formCreatePlayer>(menu, "formCreatePlayer").GetComponent<Dialog>();
+        menu.formCreatePlayer = Form<formCreatePlayer>(menu, "formCreatePlayer", ok: form => form.Ok).GetComponent<Dialog>();
         menu.formError = Form<formError>(menu, "formError");
-        var players = Form<MainMenu_Players>(menu, "formPlayers");
+        var players = Form<MainMenu_Players>(menu, "formPlayers", ok: form => form.Ok);
         players.ToggleGroup = players.gameObject.AddComponent<ToggleGroup>();
         menu.formPlayers = players.GetComponent<Dialog>();
-        players.dialogDeletePlayer = Form<formDeletePlayer>(menu, "dialogDeletePlayer").GetComponent<Dialog>();
+        players.dialogDeletePlayer = Form<formDeletePlayer>(menu, "dialogDeletePlayer", form => form.DeletePlayerCancel, form => form.DeletePlayerOk).GetComponent<Dialog>();
         for (int i = 1; i <= 5; i++)
         {
             var toggle = Child<Toggle>(players.gameObject, "Player" + i);
@@ -146,11 +156,28 @@ public static partial class Scenes
         return child.GetComponent<T>() ?? child.AddComponent<T>();
     }
 
-    static T Form<T>(MonoBehaviour owner, string name) where T : MonoBehaviour
+    // A dialog of the form T; escape and ok name the handlers of its close or cancel button and of its one confirming
+    // button, where it has them.
+    static T Form<T>(MonoBehaviour owner, string name, System.Func<T, System.Action> escape = null, System.Func<T, System.Action> ok = null) where T : MonoBehaviour
     {
         var form = Child<T>(owner.gameObject, name);
-        form.gameObject.AddComponent<Dialog>();
+        Keys(form.gameObject.AddComponent<Dialog>(), escape?.Invoke(form), ok?.Invoke(form));
         form.gameObject.SetActive(false);
         return form;
+    }
+
+    // The buttons that Escape and Return press on the top dialog (MainBase.Update), bound as the scene bound them:
+    // Escape to the close or cancel button's handler, else to Dialog.CloseDialog; Return to the confirming one's.
+    static Dialog Keys(Dialog dialog, System.Action escape = null, System.Action ok = null)
+    {
+        dialog.EscapeButton = Child<Button>(dialog.gameObject, "EscapeButton");
+        Engine.Bind(dialog.EscapeButton.onClick, escape ?? dialog.CloseDialog);
+        if (ok != null)
+        {
+            dialog.OkButton = Child<Button>(dialog.gameObject, "OkButton");
+            Engine.Bind(dialog.OkButton.onClick, ok);
+        }
+
+        return dialog;
     }
 }

@@ -78,7 +78,7 @@ public static partial class Scenes
         collection.Black.gameObject.SetActive(false);
         collection.HelpCustom1 = PlainDialog(collection, "HelpCustom1");
 
-        var deck = Form<formCustomizeDeck>(main, "formCardSelection");
+        var deck = Form<formCustomizeDeck>(main, "formCardSelection", form => form.Cancel);
         collection.formCardSelection = deck.GetComponent<Dialog>();
         deck.HelpCustom2 = PlainDialog(deck, "HelpCustom2");
         deck.ScrollRect = Child<ScrollRect>(deck.gameObject, "ScrollRect");
@@ -120,7 +120,7 @@ public static partial class Scenes
 
     static Dialog PlainDialog(MonoBehaviour owner, string name)
     {
-        var dialog = Child<Dialog>(owner.gameObject, name);
+        var dialog = Keys(Child<Dialog>(owner.gameObject, name));
         dialog.gameObject.SetActive(false);
         return dialog;
     }

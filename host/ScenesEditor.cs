@@ -28,10 +28,13 @@ public static partial class Scenes
         editor.SpriteAtlas = new SpriteAtlas();
         editor.CardBoard = cardBoard;
         editor.Selection = selection.GetComponent<RectTransform>();
-        editor.formLoad = Form<EditorLoadLevel>(editor, "formLoad").GetComponent<Dialog>();
-        editor.formSave = Form<EditorSaveLevel>(editor, "formSave").GetComponent<Dialog>();
-        editor.formLogs = Form<formLogs>(editor, "formLogs").GetComponent<Dialog>();
-        var details = Child<Dialog>(editor.gameObject, "PanelDetails");
+        editor.formLoad = Form<EditorLoadLevel>(editor, "formLoad", _ => editor.Close).GetComponent<Dialog>();
+        editor.formSave = Form<EditorSaveLevel>(editor, "formSave", _ => editor.Close).GetComponent<Dialog>();
+        var logs = Form<formLogs>(editor, "formLogs", _ => editor.Close);
+        editor.formLogs = logs.GetComponent<Dialog>();
+        logs.LogLoading = Child<RectTransform>(logs.gameObject, "LogLoading");
+        logs.labelLoading = Child<TextMeshProUGUI>(logs.LogLoading.gameObject, "labelLoading");
+        var details = Keys(Child<Dialog>(editor.gameObject, "PanelDetails"), editor.HideDetails);
         editor.PanelDetails = details.gameObject;
         foreach (var row in new[] { 2, 3, 4, 5, 6, 7, 8, 9, 10, 12, 13, 14, 15, 16, 17, 19 })
         {

@@ -10,13 +10,13 @@ public static partial class Scenes
         var level = Root<Level>("Level");
         level.btEndTurn = Child<CanvasGroup>(level.gameObject, "btEndTurn");
         level.btEndTurn.gameObject.SetActive(false);
-        level.dialogHelp = Form<formHelp>(level, "dialogHelp");
+        level.dialogHelp = Form<formHelp>(level, "dialogHelp", help => help.Close);
         level.dialogHelp.gameObject.AddComponent<Button>();
         level.dialogHelp.gameObject.AddComponent<Image>();
         level.dialogHelp.BlackCardBoard = Child<Image>(Child<RectTransform>(level.dialogHelp.gameObject, "BlackPanel").gameObject, "BlackCardBoard");
         level.dialogHelp.BlackCardBoard.transform.parent.gameObject.SetActive(false);
-        level.dialogNewBooster = Form<formNewBooster>(level, "dialogNewBooster");
-        level.BuyBooster = Form<BuyBooster>(level, "BuyBooster");
+        level.dialogNewBooster = Form<formNewBooster>(level, "dialogNewBooster", form => form.Close);
+        level.BuyBooster = Form<BuyBooster>(level, "BuyBooster", buy => buy.Close);
         level.dialogMistake = Form<formMistake>(level, "dialogMistake");
 
         var cardBoard = Root<CardBoard>("CardBoard");

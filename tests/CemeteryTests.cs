@@ -40,6 +40,7 @@ public class CemeteryTests
         var game = HostRun.WithSave("\"UnlockedLevel\": 16, \"ActiveLevel\": 16, " + SeenUpToLevel5 +
             ", \"Progress\": [{ \"level\": 1, \"Completed\": true, \"Stars\": 3 }, { \"level\": 2, \"Completed\": true, \"Stars\": 1 }]");
         var screens = game.Run(ToCemetery + @"
+            set Main.Config.Demo false
             call Cemetery.Play
             wait 1
             screen
@@ -55,6 +56,7 @@ public class CemeteryTests
             wait 2
             screen
             quit").Split("Screen (");
+        Assert.Contains("Refused: Main.Config.Demo is the build's config", screens[0]);
         Assert.Contains("formDemoEnded", screens[1]);
         Assert.Contains("Level1 [Locked=False]\n        labelLevel: 1\n        Star1\n        Star2\n        Star3\n", screens[2]);
         Assert.Contains("Level2 [Locked=False]\n        labelLevel: 2\n        Star1\n      Level3 [Locked=False]\n        labelLevel: 3\n      Level4", screens[2]);
@@ -86,6 +88,10 @@ public class CemeteryTests
             set formBuyItem.Item3Toggle.isOn true
             call formBuyItem.Buy
             wait 5
+            call StoreItemFirstItem/StoreItem.Click
+            wait 1
+            key Escape
+            wait 1
             call StoreItemCake/StoreItem.Click
             wait 1
             screen
