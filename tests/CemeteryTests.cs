@@ -158,6 +158,7 @@ public class CemeteryTests
     public void TheMapButtonsScrollAndOpenTheirDialogs()
     {
         var screens = HostRun.WithSave(SeenUpToLevel5 + ", \"UnlockedLevel\": 5").Run(ToCemetery + @"
+            get Cemetery.ScrollRect.content.localPosition
             call Cemetery.Right
             wait 0.5
             call Cemetery.Right
@@ -173,7 +174,9 @@ public class CemeteryTests
             wait 2
             screen
             quit").Split("Screen (");
-        Assert.Contains("ScrollRect [scrolled 0.0625, 0]", screens[1]);
+        // The map opens zoomed on the first item to buy; Right, Right and Left take it one step on from there.
+        Assert.Contains("Cemetery.ScrollRect.content.localPosition = (-265.0, 0.0, 0.0)", screens[0]);
+        Assert.Contains("ScrollRect [scrolled 0.2005, 0]", screens[1]);
         Assert.Contains("formMenu", screens[1]);
         Assert.Contains("formOptions", screens[1]);
         Assert.Contains("formQuitGame", screens[1]);

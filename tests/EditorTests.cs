@@ -286,6 +286,12 @@ public class EditorTests
             screen
             key L
             key B
+            key Escape
+            move 0 0
+            key Space
+            key R
+            wait 0.05
+            screen
             " + SaveAsSlot + "1\nquit");
 
         var screens = Screens(output);
@@ -297,7 +303,10 @@ public class EditorTests
         Assert.Contains("labelLock: Lock 2/0", screens[4]);
         var cards = Mesa(run, "001.txt").OrderBy(c => (float)c["Position"]["x"]).ToList();
         Assert.Equal(new[] { -5f, -1f }, cards.Select(c => (float)c["Position"]["z"]));
-        Assert.All(cards, c => Assert.Equal("root", (string)c["Obstacle"]));
+        // With nothing selected, Space and R act on the card under the mouse.
+        Assert.Contains("labelRock: Rock 1/0", screens[5]);
+        Assert.Equal(new[] { "rock_2", "root" }, cards.Select(c => (string)c["Obstacle"]));
+        Assert.NotEqual((bool)cards[0]["Flipped"], (bool)cards[1]["Flipped"]);
     }
 
     [Fact]

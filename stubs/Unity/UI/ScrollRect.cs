@@ -1,5 +1,5 @@
-// Stand-in for Unity UI: ScrollRect. The normalized positions are kept in 0..1 and move the content
-// over the part of it wider or taller than the scroll rect's own rect.
+// Stand-in for Unity UI: ScrollRect. The normalized positions are read from where the content is and, set, move it
+// (kept in 0..1) over the part of it wider or taller than the scroll rect's own rect.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -7,8 +7,6 @@ namespace UnityEngine.UI
     public class ScrollRect : UIBehaviour
     {
         RectTransform m_Content;
-        float m_Horizontal;
-        float m_Vertical;
 
         public RectTransform content
         {
@@ -18,48 +16,42 @@ namespace UnityEngine.UI
 
         public float horizontalNormalizedPosition
         {
-            get { return m_Horizontal; }
-            set
-            {
-                m_Horizontal = Mathf.Clamp01(value);
-                MoveContent();
-            }
+            get { return normalizedPosition.x; }
+            set { normalizedPosition = new Vector2(value, normalizedPosition.y); }
         }
 
         public float verticalNormalizedPosition
         {
-            get { return m_Vertical; }
-            set
-            {
-                m_Vertical = Mathf.Clamp01(value);
-                MoveContent();
-            }
+            get { return normalizedPosition.y; }
+            set { normalizedPosition = new Vector2(normalizedPosition.x, value); }
         }
 
         public Vector2 normalizedPosition
         {
-            get { return new Vector2(m_Horizontal, m_Vertical); }
+            get
+            {
+                Vector2 scrollable = Scrollable();
+                Vector2 position = m_Content != null ? m_Content.anchoredPosition : new Vector2();
+                return new Vector2(scrollable.x > 0 ? -position.x / scrollable.x : 0, scrollable.y > 0 ? 1 - position.y / scrollable.y : 0);
+            }
             set
             {
-                m_Horizontal = Mathf.Clamp01(value.x);
-                m_Vertical = Mathf.Clamp01(value.y);
-                MoveContent();
+                Vector2 scrollable = Scrollable();
+                if (m_Content == null)
+                {
+                    return;
+                }
+                Vector2 position = m_Content.anchoredPosition;
+                m_Content.anchoredPosition = new Vector2(
+                    scrollable.x > 0 ? -Mathf.Clamp01(value.x) * scrollable.x : position.x,
+                    scrollable.y > 0 ? (1 - Mathf.Clamp01(value.y)) * scrollable.y : position.y);
             }
         }
 
-        void MoveContent()
+        Vector2 Scrollable()
         {
             RectTransform view = transform as RectTransform;
-            if (m_Content == null || view == null)
-            {
-                return;
-            }
-            float width = m_Content.sizeDelta.x - view.sizeDelta.x;
-            float height = m_Content.sizeDelta.y - view.sizeDelta.y;
-            Vector2 position = m_Content.anchoredPosition;
-            m_Content.anchoredPosition = new Vector2(
-                width > 0 ? -m_Horizontal * width : position.x,
-                height > 0 ? (1 - m_Vertical) * height : position.y);
+            return m_Content == null || view == null ? new Vector2() : m_Content.sizeDelta - view.sizeDelta;
         }
     }
 }

@@ -54,6 +54,7 @@ namespace UnityEngine
         private static readonly List<MonoBehaviour> startQueue = new List<MonoBehaviour>();
         private static HashSet<(BoxCollider2D, BoxCollider2D)> touching = new HashSet<(BoxCollider2D, BoxCollider2D)>();
         private static BoxCollider2D pressed;
+        private static BoxCollider2D hovered;
 
         internal static int frame;
         internal static int fixedSteps;
@@ -679,19 +680,34 @@ namespace UnityEngine
             }
         }
 
+        // The topmost collider under the mouse hears it enter and, once the mouse is off it, leave, as each frame in Unity.
         private static void MouseMessages()
         {
+            Vector3 point = Input.mousePosition;
+            BoxCollider2D under = null;
+            foreach (BoxCollider2D box in Colliders())
+            {
+                if (box.Contains(point.x, point.y) && (under == null || box.transform.position.z < under.transform.position.z))
+                {
+                    under = box;
+                }
+            }
+            if (under != hovered)
+            {
+                BoxCollider2D left = hovered;
+                hovered = under;
+                if (left != null)
+                {
+                    SendTo(left.owner, "OnMouseExit", null);
+                }
+                if (under != null)
+                {
+                    SendTo(under.owner, "OnMouseEnter", null);
+                }
+            }
             if (Input.mouseDown)
             {
-                Vector3 point = Input.mousePosition;
-                pressed = null;
-                foreach (BoxCollider2D box in Colliders())
-                {
-                    if (box.Contains(point.x, point.y) && (pressed == null || box.transform.position.z < pressed.transform.position.z))
-                    {
-                        pressed = box;
-                    }
-                }
+                pressed = under;
                 if (pressed != null)
                 {
                     SendTo(pressed.owner, "OnMouseDown", null);
