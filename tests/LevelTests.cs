@@ -12,7 +12,7 @@ public class LevelTests
     {
         return HostRun.WithSave($"\"ActiveLevel\": {activeLevel}, \"UnlockedLevel\": {unlockedLevel}, " +
             "\"PlayerDialog\": { \"Dialogs\": [ \"dialog1\", \"help_play\", \"dialog4\", \"help_collection\", \"dialog5\", \"dialog6\", \"dialog7\", \"dialog8\" ] }, " +
-            "\"PlayerHelp\": { \"Deck\": true, \"GoldenSkull\": true, \"HelpLowerHigherCard\": true, \"Task1\": true, \"Task2\": true } " + moreSaveData);
+            "\"PlayerHelp\": { \"Deck\": true, \"GoldenSkull\": true, \"HelpLowerHigherCard\": true, \"Task1\": true, \"Task2\": true, \"Tesla\": true } " + moreSaveData);
     }
 
     public const string ToTheLevel = "wait 5\ncall MainMenu.Play\nwait 2\ncall Cemetery.Play\nwait 4";
