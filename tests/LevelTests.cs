@@ -247,8 +247,9 @@ public class LevelTests
         PlayRound(game, DrawOnAMatch(), "002", roundStart);
         Assert.Empty(Pile(PlayRound(game, game.Screen("wait 3"), "002b"), "MesaGameObject"));
         game.Run("wait 8\nquit");
-        Assert.Equal(2, (int)game.Saved()["UnlockedLevel"]);
-        Assert.False((bool)game.Saved()["Progress"].First(p => (int)p["level"] == 2)["Completed"]);
+        var save = game.Saved();
+        Assert.Equal(2, (int)save["UnlockedLevel"]);
+        Assert.False((bool)save["Progress"].First(p => (int)p["level"] == 2)["Completed"]);
     }
 
     [Fact]
