@@ -33,7 +33,7 @@ public class CoinBonus : MonoBehaviour
 		for (int num = 1; num <= 5; num++)
 		{
 			Transform transform = PoolManager.Pools ["level"].Spawn ("CoinBonus", pos, Quaternion.identity);
-			transform.GetComponent<CoinBonus>().Play(value / 5, delay);
+			transform.GetComponent<CoinBonus>().Play(value / 5 + (num == 1 ? value % 5 : 0), delay);
 			delay += 0.2f;
 		}
 	}

@@ -76,6 +76,24 @@ public class BoosterTests
     }
 
     [Fact]
+    public void InALevelFromTheEditorTheHammerHelpShowsForOneRockAndTheCannonShakesAndFiresAtFiveCards()
+    {
+        // Seven cards in a row, the last with a rock, and a hammer.
+        var game = LevelTests.Player(6, 6, Boosters(1)).Config("LevelEditor", "true");
+        var screen = game.Screen("wait 5\ncall MainMenu.LevelEditor\nwait 3\ncall LevelEditor.AddCard 20\n" + string.Concat(Enumerable.Range(-3, 7).Select(x => $"drag 500 -300 {x * 120} 0\n"))
+                                 + "call SelectionArea.ClearSelection\nmove 360 0\nkey R\ncall LevelEditor.SaveNow\ncall ButtonSaveLoad.SaveOk 20\nwait 1\ncall LevelEditor.PlayLevel\nwait 6");
+        Assert.Contains("label: Use the hammer to break the rock.", screen);
+        var mesa = LevelTests.Pile(screen, "MesaGameObject");
+        var shake = $"get {mesa[1]}/Card.ShakeTween\nwait 0.02\n";
+        var output = game.Run($"get {mesa[^1]}/Card.FrontSprite.sortingLayerName\nkey Space\nwait 1\ncall LevelBoosters.ShowUseInfo Booster_Cannon\nwait 0.5\n{shake}{shake}{shake}"
+                              + "call LevelBoosters.UseBooster\nwait 5\nscreen\nquit");
+        Assert.Contains("sortingLayerName = CanvasMain", output);
+        Assert.DoesNotContain("ShakeTween = \n", output);
+        Assert.Equal(5, output.Split("Sound: sfx-cannon").Length - 1);
+        Assert.Equal(3, LevelTests.Pile(HostRun.LastScreen(output), "MesaGameObject").Count);
+    }
+
+    [Fact]
     public void BuyingABoosterSpendsItsPriceOrShowsThatThereIsNotEnough()
     {
         var game = LevelTests.Player(6, 6, ", \"Diamond\": 500, \"BoostersSave\": [ { \"CardType\": 3, \"Qtde\": 0, \"Locked\": false } ]");
@@ -223,5 +241,11 @@ public class BoosterTests
         Assert.Equal(mesa, LevelTests.Pile(screen, "MesaGameObject"));
         Assert.Contains("labelQtde: 1", Booster(screen, "MagicWand"));
         Assert.Contains("labelQtde: 1", Booster(screen, "Undo"));
+
+        // The crystal ball with the deck drawn out.
+        game = LevelTests.Player(6, 6, Boosters(1));
+        screen = game.Screen(LevelTests.ToTheLevel + string.Concat(Enumerable.Repeat("\n" + LevelTests.DrawCard + "\nwait 0.3", 25)) + "\n" + Use("CrystalBall") + "1");
+        Assert.Empty(LevelTests.Pile(screen, "DeckGameObject"));
+        Assert.Contains("labelQtde: 1", Booster(screen, "CrystalBall"));
     }
 }

@@ -261,12 +261,13 @@ public class Card : MonoBehaviour
 				BackSprite.gameObject.SetActive(true);
 			}
 		}
-        if (ShakeTween == null)
-        {
-            if ((LevelBoosters.instance && LevelBoosters.instance.ActiveBooster && LevelBoosters.instance.CardsBoosterWillAffect.Contains(this)) ||
+        var shake = (LevelBoosters.instance && LevelBoosters.instance.ActiveBooster && LevelBoosters.instance.CardsBoosterWillAffect.Contains(this)) ||
 
                 (CardBoard.instance.UsingKey && CardBoard.instance.FocusedCard == this && Info.IsLockedNeedKey) ||
-                (CardBoard.instance.UsingHammer && CardBoard.instance.FocusedCard == this && Info.IsWithRockObstacle))
+                (CardBoard.instance.UsingHammer && CardBoard.instance.FocusedCard == this && Info.IsWithRockObstacle);
+        if (ShakeTween == null)
+        {
+            if (shake)
             {
                 if (CardPosition == CardPosition.Table)
                 {
@@ -274,7 +275,7 @@ public class Card : MonoBehaviour
 				}
             }
 
-        }else if(ShakeTween != null)
+        }else if(!shake)
         {
 			ShakeTween.Kill();
 			ShakeTween = null;
@@ -321,7 +322,7 @@ public class Card : MonoBehaviour
                 }
 
             }
-            else if (!Mathf.Approximately(transform.localPosition.x, 0) && !DOTween.IsTweening(this))
+            else if (!Mathf.Approximately(transform.localPosition.y, 0) && !DOTween.IsTweening(this))
             {
                 transform.Translate(0, -Time.deltaTime * 100, 0);
                 if (transform.localPosition.y < 0)
@@ -1450,7 +1451,7 @@ public class Card : MonoBehaviour
             ChangeRandomToAnotherCard();
 
             transform.DOMove(PositionBeforeShuffle, 1f).SetEase(Ease.InOutSine).OnComplete(EnableCollider);
-            transform.DORotate(new Vector3(RotationBeforeShuffle.x, RotationBeforeShuffle.y, (int)RotationBeforeShuffle.z != 0 ? transform.localEulerAngles.z + 1080 : 1080f), 1, RotateMode.FastBeyond360).SetEase(Ease.InOutSine);
+            transform.DORotate(new Vector3(RotationBeforeShuffle.x, RotationBeforeShuffle.y, (int)RotationBeforeShuffle.z != 0 ? RotationBeforeShuffle.z + 1080 : 1080f), 1, RotateMode.FastBeyond360).SetEase(Ease.InOutSine);
             Info.Flipped = FlippedBeforeShuffle;
             AdjustCardSprite();
         }
@@ -1762,7 +1763,7 @@ public class Card : MonoBehaviour
             ObstacleSprite.DOFade(0, 0.5f).SetDelay(0.5f);
 
             MasterAudio.PlaySound("sfx_fademain");
-            Obstacle = "";
+            Info.Obstacle = "";
             return 1;
         }
 

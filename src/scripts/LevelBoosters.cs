@@ -214,7 +214,7 @@ public class LevelBoosters : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
 					}
 				}
 
-				CannonWillKill.Sort((a, b) => UnityEngine.Random.Range(-10, 10));
+				CannonWillKill = CannonWillKill.OrderBy(c => UnityEngine.Random.Range(0f, 1f)).ToList();
 
 				foreach(Card card in CannonWillKill)
 				{
@@ -347,9 +347,15 @@ public class LevelBoosters : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
 				if(CardBoard.instance.Deck.Count > 0)
 				{
 					StartCoroutine(CardBoard.instance.RevealNext5DeckCards(ActiveBooster.transform.position));
-
-					Close();
 				}
+				else
+				{
+					ActiveBooster.BoosterSave.Qtde++;
+
+					CardBoard.instance.Stats.TotalBoostersUsados--;
+				}
+
+				Close();
 				break;
 
 			case CardType.ExtraCards:
@@ -421,7 +427,7 @@ public class LevelBoosters : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
 	{
 		if(Camera.main.ScreenToViewportPoint(levelBooster.transform.position).x < 0.1f)
 		{
-			while(Camera.main.ScreenToViewportPoint(levelBooster.transform.position).x < 0.1f)
+			while(Camera.main.ScreenToViewportPoint(levelBooster.transform.position).x < 0.1f && ScrollRect.horizontalNormalizedPosition > 0f)
 			{
 				ScrollRect.horizontalNormalizedPosition -= Time.deltaTime;
 
@@ -430,7 +436,7 @@ public class LevelBoosters : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
 		}
 		else if(Camera.main.ScreenToViewportPoint(levelBooster.transform.position).x > 0.1f)
 		{
-			while(Camera.main.ScreenToViewportPoint(levelBooster.transform.position).x > 0.1f)
+			while(Camera.main.ScreenToViewportPoint(levelBooster.transform.position).x > 0.1f && ScrollRect.horizontalNormalizedPosition < 1f)
 			{
 				ScrollRect.horizontalNormalizedPosition += Time.deltaTime;
 

@@ -48,8 +48,7 @@ public class LevelHelp : MonoBehaviour {
 				HideArrowHelp();
 			};
 		}
-
-		if (!Main.main.Player.SaveData.PlayerHelp.HelpLowerHigherCard && CardBoard.instance.DeckVirado.Count > 0 && !DOTween.IsTweening(CardBoard.instance.DeckVirado[0].transform) && Main.main.Player.SaveData.ActiveLevel == 1) {
+		else if (!Main.main.Player.SaveData.PlayerHelp.HelpLowerHigherCard && CardBoard.instance.DeckVirado.Count > 0 && !DOTween.IsTweening(CardBoard.instance.DeckVirado[0].transform) && Main.main.Player.SaveData.ActiveLevel == 1) {
 			Level.instance.dialogHelp.Show(I2.Loc.LocalizationManager.GetTranslation("help1"), false, 225, -1, true);
 			Main.main.Player.SaveData.PlayerHelp.HelpLowerHigherCard = true;
 			foreach (var c in CardBoard.instance.Mesa) {
@@ -122,7 +121,7 @@ public class LevelHelp : MonoBehaviour {
 			CardBoard.instance.AlignCardsDeck(false);
 			Level.instance.dialogHelp.OnHelpClosed = () => {
 				HideArrowHelp();
-				Level.instance.dialogHelp.GetComponent<Image>().enabled = false;
+				Level.instance.dialogHelp.GetComponent<Image>().enabled = true;
 			};
 		}
 		else if (!Main.main.Player.SaveData.PlayerHelp.KeyLock && CardBoard.instance.Stats.TemCardKeyLock.Count > 0) {
@@ -173,11 +172,11 @@ public class LevelHelp : MonoBehaviour {
 			Level.instance.dialogHelp.Show(I2.Loc.LocalizationManager.GetTranslation("helphammerrock"), true, 275, -1, true);
 			Main.main.Player.SaveData.PlayerHelp.HammerRock = true;
 			CardBoard.instance.Stats.TemHammerRock[0].BringToFrontLayer();
-			CardBoard.instance.Stats.TemHammerRock[2].BringToFrontLayer();
+			CardBoard.instance.Stats.TemHammerRock[CardBoard.instance.Stats.TemHammerRock.Count - 1].BringToFrontLayer();
 
 			Level.instance.dialogHelp.OnHelpClosed = () => {
 				CardBoard.instance.Stats.TemHammerRock[0].MoveBackToDefaultLayer();
-				CardBoard.instance.Stats.TemHammerRock[2].MoveBackToDefaultLayer();
+				CardBoard.instance.Stats.TemHammerRock[CardBoard.instance.Stats.TemHammerRock.Count - 1].MoveBackToDefaultLayer();
 			};
 		}
 		else if (!Main.main.Player.SaveData.PlayerHelp.WaterFire && CardBoard.instance.Stats.FireCards.Count > 0) {

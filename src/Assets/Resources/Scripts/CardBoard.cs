@@ -282,6 +282,7 @@ public class CardBoard : MonoBehaviour
         }
 
         var t = "";
+        LevelA = LevelB = LevelC = LevelD = LevelE = new CardBoardSave();
 
         while (true)
         {
@@ -463,10 +464,10 @@ public class CardBoard : MonoBehaviour
     public void ViraCartaSeTiverNoDeck()
     {
         TotalViradasSemUtilidade++;
-        if (CanUseUndowNow && TotalViradasSemUtilidade >= CartasSemUtilizadaAVerificarLista[CartasSemUtilidadeAVerificar])
+        if (CanUseUndowNow && Deck.Count > 0 && TotalViradasSemUtilidade >= CartasSemUtilizadaAVerificarLista[CartasSemUtilidadeAVerificar])
         {
             CartasSemUtilidadeAVerificar++;
-            if (CartasSemUtilidadeAVerificar >= CartasSemUtilizadaAVerificarLista.Length - 1)
+            if (CartasSemUtilidadeAVerificar >= CartasSemUtilizadaAVerificarLista.Length)
                 CartasSemUtilidadeAVerificar = 0;
             
             var val = CardNumberQuePrecisa();

@@ -13,7 +13,7 @@ public class GoldDiamondUse : MonoBehaviour
         label.text = goldvalue > 0 ? $"<sprite=0>{goldvalue}" : $"<sprite=2>{diamondValue}";
         label.colorGradientPreset = goldvalue > 0 ? Yellow : Blue;
         
-        GameUtils.ChangeAlpha(label.color, 1);
+        GameUtils.ChangeAlpha(label, 1);
         transform.localScale = new Vector3(0, 0, 1);
         transform.DOScale(Vector3.one, 0.7f).SetEase(Ease.OutBack);
         transform.DOLocalMoveY(200, 2.5f).SetRelative();

@@ -64,7 +64,7 @@ public class Cannon : MonoBehaviour
             MasterAudio.PlaySound("sfx-cannon");
             yield return new WaitForSeconds(0.25f);
 
-            if (total > numBalls) break;
+            if (total >= numBalls) break;
         }
 
         DOTween.ToAlpha(() => GetComponent<SpriteRenderer>().color, x => GetComponent<SpriteRenderer>().color = x, 0, 0.5f);
