@@ -292,6 +292,9 @@ public class EditorTests
             key R
             wait 0.05
             screen
+            drag 500 -300 200 0 Alpha3
+            drag -80 100 250 -50 LeftShift
+            key Z
             " + SaveAsSlot + "1\nquit");
 
         var screens = Screens(output);
@@ -302,10 +305,11 @@ public class EditorTests
         Assert.Contains("labelFire: Fire 0/2", screens[3]);
         Assert.Contains("labelLock: Lock 2/0", screens[4]);
         var cards = Mesa(run, "001.txt").OrderBy(c => (float)c["Position"]["x"]).ToList();
-        Assert.Equal(new[] { -5f, -1f }, cards.Select(c => (float)c["Position"]["z"]));
+        // Z on the third card, laid at z -3, inverts the three: -5, -1, -3 become -1, -5, -3.
+        Assert.Equal(new[] { -1f, -5f, -3f }, cards.Select(c => (float)c["Position"]["z"]));
         // With nothing selected, Space and R act on the card under the mouse.
         Assert.Contains("labelRock: Rock 1/0", screens[5]);
-        Assert.Equal(new[] { "rock_2", "root" }, cards.Select(c => (string)c["Obstacle"]));
+        Assert.Equal(new[] { "rock_2", "root", "" }, cards.Select(c => (string)c["Obstacle"]));
         Assert.NotEqual((bool)cards[0]["Flipped"], (bool)cards[1]["Flipped"]);
     }
 
@@ -315,10 +319,12 @@ public class EditorTests
         var run = EditorRun();
         const string TwoSelected = "drag 500 -300 0 0\ndrag 500 -300 100 0\ndrag -80 100 150 -50 LeftShift\n";
         run.Run(Editor + TwoSelected + "call PresetSaveLoad.SavePreset\ncall PresetSaveLoad.SavePreset\ndrag 500 -300 300 0\ncall PresetSaveLoad.SavePreset\nquit");
+        var presets = Path.Combine(Path.GetDirectoryName(run.SaveFile), "presets");
+        // The user deletes preset 01: the next one is numbered after the highest, not after the count.
+        File.Delete(Path.Combine(presets, "01.txt"));
         var output = run.Run("wait 5\ncall MainMenu.LevelEditor\nwait 3\n" + TwoSelected + "call PresetSaveLoad.SavePreset\nwait 0.1\nscreen\nquit");
 
-        var presets = Path.Combine(Path.GetDirectoryName(run.SaveFile), "presets");
-        Assert.Equal(new[] { "01.txt", "02.txt", "03.txt" }, Directory.GetFiles(presets).Select(Path.GetFileName).OrderBy(f => f));
+        Assert.Equal(new[] { "02.txt", "03.txt" }, Directory.GetFiles(presets).Select(Path.GetFileName).OrderBy(f => f));
         Assert.Contains("      03\n", HostRun.LastScreen(output));
     }
 

@@ -514,7 +514,7 @@ public class SelectionArea : MonoBehaviour
             {
                 button.transform.GetChild(1).GetComponent<Image>().sprite = (LevelEditor.instance.SpriteAtlas.GetSprite(name));
             }
-            TotalPresets++;
+            TotalPresets = System.Math.Max(TotalPresets, int.Parse(name));
         }
     }
 
@@ -579,7 +579,7 @@ public class SelectionArea : MonoBehaviour
             }
             else
             {
-                sortedCardsInSelection.Insert(0, card);
+                sortedCardsInSelection.Insert(sortedCardsInSelection.FindIndex(c => c.transform.position.z < card.transform.position.z), card);
             }
         }
 
