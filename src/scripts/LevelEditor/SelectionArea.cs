@@ -306,7 +306,7 @@ public class SelectionArea : MonoBehaviour
 
     public void MoveUp()
     {
-        foreach (Card card in instance.CardsInSelection)
+        foreach (Card card in instance.CardsInSelection.Where(c => c != null))
         {
             card.transform.Translate(0, LevelEditor.instance.GridSize.y, 0);
         }
@@ -314,7 +314,7 @@ public class SelectionArea : MonoBehaviour
 
     public void MoveDown()
     {
-        foreach (Card card in instance.CardsInSelection)
+        foreach (Card card in instance.CardsInSelection.Where(c => c != null))
         {
             card.transform.Translate(0, -LevelEditor.instance.GridSize.y, 0);
         }
@@ -389,7 +389,7 @@ public class SelectionArea : MonoBehaviour
                 c.CardPosition = CardPosition.Table;
                 c.transform.localEulerAngles = card.transform.localEulerAngles;
             }
-            GameUtils.Translate(card.transform.localPosition, 100, 0, 0);
+            card.transform.localPosition = GameUtils.Translate(card.transform.localPosition, 100, 0, 0);
         }
         LevelEditor.instance.ShowMessage("<color=#FFFFFF>" + CardsInSelection.Count.ToString() +"</color> cards duplicated");
     }
@@ -509,7 +509,7 @@ public class SelectionArea : MonoBehaviour
             button.name = name;
             button.GetComponentInChildren<TextMeshProUGUI>().text = name;
             button.GetComponentInChildren<TextMeshProUGUI>().gameObject.SetActive(int.Parse(name) > 21);
-            button.GetComponentInChildren<Image>().gameObject.SetActive(int.Parse(name) < 21);
+            button.GetComponentInChildren<Image>().gameObject.SetActive(int.Parse(name) <= 21);
             if (int.Parse(name) <= 21)
             {
                 button.transform.GetChild(1).GetComponent<Image>().sprite = (LevelEditor.instance.SpriteAtlas.GetSprite(name));
