@@ -73,19 +73,41 @@ public class CrossPromotionTests
         Assert.Contains("\"CrossUpdated\": 1", File.ReadAllText(Path.Combine(game.Home, "unity3d", "GarriTix", "Day of the Dead", "PlayerPrefs.json")));
     }
 
+    // A download folder listing one game, whose avatar has this name, and holding of the images only banner.png.
+    static string Served(HostRun game, string avatarImageName)
+    {
+        var served = Path.Combine(game.Home, "served");
+        Directory.CreateDirectory(Path.Combine(served, "crosspromotion", "iconsbanners"));
+        File.WriteAllText(Path.Combine(served, "crosspromotion", "games.txt"), "{\"Games\":[{\"AvatarImageName\":\"" + avatarImageName + "\",\"BannerImageName\":\"banner\"}]}");
+        File.WriteAllText(Path.Combine(served, "crosspromotion", "iconsbanners", "banner.png"), "png");
+        return served;
+    }
+
     [Fact]
     public void ANameLeadingOutOfTheFolderIsNotWritten()
     {
         var game = new HostRun();
-        var served = Path.Combine(game.Home, "served");
-        Directory.CreateDirectory(Path.Combine(served, "crosspromotion", "iconsbanners"));
-        File.WriteAllText(Path.Combine(served, "crosspromotion", "games.txt"), "{\"Games\":[{\"AvatarImageName\":\"../../../escaped\",\"BannerImageName\":\"banner\"}]}");
-        File.WriteAllText(Path.Combine(served, "crosspromotion", "iconsbanners", "banner.png"), "png");
-
-        Serve(game, served, OpenTwice);
+        Serve(game, Served(game, "../../../escaped"), OpenTwice);
 
         Assert.True(File.Exists(Path.Combine(Downloads(game), "iconsbanners", "banner.png")));
         Assert.Empty(Directory.GetFiles(game.Home, "escaped*", SearchOption.AllDirectories));
+    }
+
+    [Fact]
+    public void AnImageTheServerLacksIsNotSavedAndIsAskedForAgain()
+    {
+        var game = new HostRun();
+        var output = Serve(game, Served(game, "missing"), OpenTwice);
+
+        Assert.Equal(3, output.Split("Downloading - ").Length - 1);
+        Assert.Equal(new[] { "banner.png" }, Directory.GetFiles(Path.Combine(Downloads(game), "iconsbanners")).Select(Path.GetFileName));
+    }
+
+    [Fact]
+    public void AListTheServerLacksFailsTheUpdate()
+    {
+        var game = new HostRun();
+        Assert.Contains("CrossPromotion - Update Failed", Serve(game, game.Home, OpenTwice));
     }
 
     [Fact]

@@ -19,6 +19,11 @@ namespace UnityEngine
             get { return result.data; }
         }
 
+        public string error
+        {
+            get { return result.error; }
+        }
+
         public string text
         {
             get { return Encoding.UTF8.GetString(result.data); }

@@ -108,7 +108,7 @@ public class crosspromotion : MonoBehaviour
 
         string json = www.text;
 
-        if (json != "" && !json.Contains("404 Not Found"))
+        if (string.IsNullOrEmpty(www.error) && json != "" && !json.Contains("404 Not Found"))
         {
             PlayerPrefs.SetInt("CrossUpdated", 0);
 
@@ -131,7 +131,10 @@ public class crosspromotion : MonoBehaviour
                     yield return wwwDownload;
                     try
                     {
-                        File.WriteAllBytes(imageName, wwwDownload.bytes);
+                        if (string.IsNullOrEmpty(wwwDownload.error) && wwwDownload.bytes.Length > 0)
+                            File.WriteAllBytes(imageName, wwwDownload.bytes);
+                        else
+                            Debug.LogError("Error updating CrossPromotion - " + wwwDownload.error);
                     }
                     catch (Exception e)
                     {
@@ -150,7 +153,10 @@ public class crosspromotion : MonoBehaviour
                     yield return wwwDownload;
                     try
                     {
-                        File.WriteAllBytes(imageName, wwwDownload.bytes);
+                        if (string.IsNullOrEmpty(wwwDownload.error) && wwwDownload.bytes.Length > 0)
+                            File.WriteAllBytes(imageName, wwwDownload.bytes);
+                        else
+                            Debug.LogError("Error updating CrossPromotion - " + wwwDownload.error);
                     }
                     catch (Exception e)
                     {
