@@ -55,7 +55,7 @@ public class BoardTask : MonoBehaviour
         task.TaskType = _task;
         task.Configure();
         task._completed = false;
-        task.label.color.ChangeAlpha(0);
+        task.label.color = task.label.color.ChangeAlpha(0);
         BoardTasks.instance.boardTasksList.Add(task);
     }
 

@@ -71,6 +71,7 @@ public class CemeteryDialog : MonoBehaviour
                 DialogsList.RemoveAt(0);
                 ShowintText = true;
 
+                labelClickToContinue.DOKill();
                 GameUtils.ChangeAlpha(labelClickToContinue, 0f);
 
 

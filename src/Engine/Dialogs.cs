@@ -88,7 +88,8 @@ public static class Dialogs
         {
             Modals.Remove(_dialog);
         }
-        DOTween.ToAlpha(() => _dialog.Black.color, x => _dialog.Black.color = x, 0, 0.2f);
+        if (_dialog.Black != null)
+            DOTween.ToAlpha(() => _dialog.Black.color, x => _dialog.Black.color = x, 0, 0.2f);
 
         MasterAudio.PlaySound("sfx_show");
         _dialog.transform.DOMoveY(-1000, 0.5f).SetEase(Ease.InBack).SetDelay(0.2f).OnComplete(() =>

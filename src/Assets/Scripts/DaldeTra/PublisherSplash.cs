@@ -55,8 +55,10 @@ public class PublisherSplash : MonoBehaviour
         {
             WWW www = new WWW(splashFileName);
             yield return www;
-            if (www.texture)
-                spriteSplash = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f), 1);
+            Texture2D wwwTexture = www.texture;
+            www.Dispose();
+            if (wwwTexture)
+                spriteSplash = Sprite.Create(wwwTexture, new Rect(0, 0, wwwTexture.width, wwwTexture.height), new Vector2(0.5f, 0.5f), 1);
         }
         else
         {
@@ -83,6 +85,7 @@ public class PublisherSplash : MonoBehaviour
         {
             Delay = 0;
             SplashNow++;
+            if (SplashNow == 2 && !Splash2) SplashNow++;
 
             if (SplashNow == 2 && Splash2)
             {

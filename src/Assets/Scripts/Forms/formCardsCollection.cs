@@ -49,6 +49,7 @@ public class formCardsCollection : MonoBehaviour
     private void OnDisable()
     {
         instance = null;
+        MovingToCard = false;
     }
 
     private void Update()
@@ -128,9 +129,9 @@ public class formCardsCollection : MonoBehaviour
                     }
                 }
             }
-        }
 
-        MovingToCard = false;
+            MovingToCard = false;
+        }
 
         yield return null;
     }

@@ -8,7 +8,7 @@ public class formCreatePlayer : MonoBehaviour
 
     public void Ok()
     {
-        string playerName = edName.text.Trim();
+        string playerName = edName.text.Replace("\u200B", "").Trim();
         if (playerName == "" || Main.main.SaveData.playerList.Count >= 5)
         {
             MainMenu.instance.formError.Show(LocalizationManager.GetTranslation(playerName == "" ? "emptyplayername" : "maxplayers"));

@@ -62,7 +62,7 @@ public class crosspromotion : MonoBehaviour
             CrossGroup.alpha -= Time.deltaTime * 2;
         }
 
-        if (CrossGroup.alpha < 0f)
+        if (Closing && CrossGroup.alpha <= 0f)
         {
             CrossGroup.gameObject.SetActive(false);
         }
@@ -175,6 +175,8 @@ public class crosspromotion : MonoBehaviour
         {
             Debug.Log("CrossPromotion - Update Failed");
         }
+
+        www.Dispose();
     }
 
     private static bool IsInsideFolder(string folder, string path)
