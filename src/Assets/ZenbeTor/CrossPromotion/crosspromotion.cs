@@ -62,7 +62,7 @@ public class crosspromotion : MonoBehaviour
             CrossGroup.alpha -= Time.deltaTime * 2;
         }
 
-        if (CrossGroup.alpha < 0f)
+        if (Closing && CrossGroup.alpha <= 0f)
         {
             CrossGroup.gameObject.SetActive(false);
         }
@@ -108,7 +108,7 @@ public class crosspromotion : MonoBehaviour
 
         string json = www.text;
 
-        if (json != "" && !json.Contains("404 Not Found"))
+        if (string.IsNullOrEmpty(www.error) && json != "" && !json.Contains("404 Not Found"))
         {
             PlayerPrefs.SetInt("CrossUpdated", 0);
 
@@ -131,7 +131,10 @@ public class crosspromotion : MonoBehaviour
                     yield return wwwDownload;
                     try
                     {
-                        File.WriteAllBytes(imageName, wwwDownload.bytes);
+                        if (string.IsNullOrEmpty(wwwDownload.error) && wwwDownload.bytes.Length > 0)
+                            File.WriteAllBytes(imageName, wwwDownload.bytes);
+                        else
+                            Debug.LogError("Error updating CrossPromotion - " + wwwDownload.error);
                     }
                     catch (Exception e)
                     {
@@ -150,7 +153,10 @@ public class crosspromotion : MonoBehaviour
                     yield return wwwDownload;
                     try
                     {
-                        File.WriteAllBytes(imageName, wwwDownload.bytes);
+                        if (string.IsNullOrEmpty(wwwDownload.error) && wwwDownload.bytes.Length > 0)
+                            File.WriteAllBytes(imageName, wwwDownload.bytes);
+                        else
+                            Debug.LogError("Error updating CrossPromotion - " + wwwDownload.error);
                     }
                     catch (Exception e)
                     {
@@ -169,6 +175,8 @@ public class crosspromotion : MonoBehaviour
         {
             Debug.Log("CrossPromotion - Update Failed");
         }
+
+        www.Dispose();
     }
 
     private static bool IsInsideFolder(string folder, string path)
