@@ -504,7 +504,7 @@ public class SelectionArea : MonoBehaviour
         TotalPresets = 0;
         foreach (FileInfo f in info)
         {
-            var button = (GameObject)Instantiate((GameObject)Resources.Load("Prefabs/Editor/PresetButton"), PresetButtons.transform);
+            var button = Instantiate((GameObject)Resources.Load("Prefabs/Editor/PresetButton"), PresetButtons.transform);
             string name = Path.GetFileNameWithoutExtension(f.Name);
             button.name = name;
             button.GetComponentInChildren<TextMeshProUGUI>().text = name;
@@ -657,7 +657,7 @@ public class SelectionArea : MonoBehaviour
         {
             var card = CardsInSelection[i];
             int offset = UnityEngine.Random.Range(-6, 6);
-            offset = (int)(offset * 5);
+            offset = offset * 5;
             card.transform.localEulerAngles = new Vector3(card.transform.localEulerAngles.x, card.transform.localEulerAngles.y, card.transform.localEulerAngles.z + offset);
         }
     }
