@@ -76,16 +76,16 @@ public class GameLogs
         return GameUtils.SecondsToTimeTextWithOutLabels(time).PadRight(10);
     }
 
-    string FormatString(int text, int size = 10)
+    string FormatString(int value, int size = 10)
     {
-        string text2 = text.ToString();
-        text2 = text2.PadRight(size);
+        string text = value.ToString();
+        text = text.PadRight(size);
 
-        if (text2.Length > size)
+        if (text.Length > size)
         {
-            text2 = text2.Substring(0, size);
+            text = text.Substring(0, size);
         }
-        return text2;
+        return text;
     }
 
     string FormatString(string text, int size=10)
