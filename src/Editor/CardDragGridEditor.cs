@@ -56,11 +56,11 @@ public class CardDragGridEditor : MonoBehaviour
 
         Vector2 mousePosition = Input.mousePosition;
         Camera camera = Camera.main;
-        Vector3 b = camera.ScreenToWorldPoint(new Vector3(mousePosition.x, mousePosition.y, transform.position.z - camera.transform.position.z));
-        b += OffSet;
+        Vector3 position = camera.ScreenToWorldPoint(new Vector3(mousePosition.x, mousePosition.y, transform.position.z - camera.transform.position.z));
+        position += OffSet;
         if (LevelEditor.instance.GridSnap.isOn)
-            b = SnapCalculate(b);
+            position = SnapCalculate(position);
 
-        return b;
+        return position;
     }
 }
