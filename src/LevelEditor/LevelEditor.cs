@@ -463,23 +463,23 @@ public class LevelEditor : MonoBehaviour {
     public void AddCardChar(Image Image) {
         var prefab_card = Resources.Load("prefabs/CardBoard/Card");
 
-        var scoreCard = ((GameObject)Instantiate(prefab_card)).GetComponent<Card>();
+        var card = ((GameObject)Instantiate(prefab_card)).GetComponent<Card>();
 
         
-        CardBoard.Mesa.Add(scoreCard);
-        scoreCard.transform.parent = CardBoard.MesaGameObject.transform;
+        CardBoard.Mesa.Add(card);
+        card.transform.parent = CardBoard.MesaGameObject.transform;
 
-        scoreCard.CardPosition = CardPosition.Table;
+        card.CardPosition = CardPosition.Table;
 
-        scoreCard.Info.Flipped = true;
-        scoreCard.Info.CardType = CardType.CharacterCard;
-        scoreCard.Info.CharInCard = Image.sprite.name;
-        scoreCard.AdjustCardSprite(false);
+        card.Info.Flipped = true;
+        card.Info.CardType = CardType.CharacterCard;
+        card.Info.CharInCard = Image.sprite.name;
+        card.AdjustCardSprite(false);
 
         SelectionArea.instance.CardsInSelection.Clear();
-        SelectionArea.instance.CardsInSelection.Add(scoreCard);
+        SelectionArea.instance.CardsInSelection.Add(card);
 
-        scoreCard.transform.position = CardBoard.DeckGameObject.transform.position.TranslateX(-250);
+        card.transform.position = CardBoard.DeckGameObject.transform.position.TranslateX(-250);
         ShowHideCardChar();
     }
 
@@ -491,22 +491,22 @@ public class LevelEditor : MonoBehaviour {
     public void AddCard(int cardType) {
         var prefab_card = Resources.Load("prefabs/CardBoard/Card");
 
-        var scoreCard = ((GameObject)Instantiate(prefab_card)).GetComponent<Card>();
+        var card = ((GameObject)Instantiate(prefab_card)).GetComponent<Card>();
 
         
-        CardBoard.Mesa.Add(scoreCard);
-        scoreCard.transform.parent = CardBoard.MesaGameObject.transform;
+        CardBoard.Mesa.Add(card);
+        card.transform.parent = CardBoard.MesaGameObject.transform;
 
-        scoreCard.CardPosition = CardPosition.Table;
+        card.CardPosition = CardPosition.Table;
 
-        scoreCard.Info.Flipped = true;
-        scoreCard.Info.CardType = (CardType) cardType;
-        scoreCard.AdjustCardSprite(false);
+        card.Info.Flipped = true;
+        card.Info.CardType = (CardType) cardType;
+        card.AdjustCardSprite(false);
 
         SelectionArea.instance.CardsInSelection.Clear();
-        SelectionArea.instance.CardsInSelection.Add(scoreCard);
+        SelectionArea.instance.CardsInSelection.Add(card);
 
-        scoreCard.transform.position = CardBoard.DeckGameObject.transform.position.TranslateX(-250);
+        card.transform.position = CardBoard.DeckGameObject.transform.position.TranslateX(-250);
 
         if( CardChars.gameObject.activeSelf )
             ShowHideCardChar();
