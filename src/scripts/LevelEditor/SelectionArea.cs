@@ -76,16 +76,16 @@ public class GameLogs
         return GameUtils.SecondsToTimeTextWithOutLabels(time).PadRight(10);
     }
 
-    string FormatString(int text, int size = 10)
+    string FormatString(int value, int size = 10)
     {
-        string text2 = text.ToString();
-        text2 = text2.PadRight(size);
+        string text = value.ToString();
+        text = text.PadRight(size);
 
-        if (text2.Length > size)
+        if (text.Length > size)
         {
-            text2 = text2.Substring(0, size);
+            text = text.Substring(0, size);
         }
-        return text2;
+        return text;
     }
 
     string FormatString(string text, int size=10)
@@ -504,7 +504,7 @@ public class SelectionArea : MonoBehaviour
         TotalPresets = 0;
         foreach (FileInfo f in info)
         {
-            var button = (GameObject)Instantiate((GameObject)Resources.Load("Prefabs/Editor/PresetButton"), PresetButtons.transform);
+            var button = Instantiate((GameObject)Resources.Load("Prefabs/Editor/PresetButton"), PresetButtons.transform);
             string name = Path.GetFileNameWithoutExtension(f.Name);
             button.name = name;
             button.GetComponentInChildren<TextMeshProUGUI>().text = name;
@@ -657,7 +657,7 @@ public class SelectionArea : MonoBehaviour
         {
             var card = CardsInSelection[i];
             int offset = UnityEngine.Random.Range(-6, 6);
-            offset = (int)(offset * 5);
+            offset = offset * 5;
             card.transform.localEulerAngles = new Vector3(card.transform.localEulerAngles.x, card.transform.localEulerAngles.y, card.transform.localEulerAngles.z + offset);
         }
     }
