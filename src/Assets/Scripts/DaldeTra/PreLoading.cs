@@ -52,14 +52,14 @@ public class PreLoading : MonoBehaviour
                 progress = Mathf.Clamp01(progress + 0.01f);
             }
 
-            FillBar.sizeDelta = new Vector2(Mathf.Max(20, (float)479 * progress), 56);
+            FillBar.sizeDelta = new Vector2(Mathf.Max(20, 479 * progress), 56);
             yield return new WaitForSeconds(0.01f);
         }
 
         while (progress < 1)
         {
             progress = Mathf.Clamp01(progress + 0.01f);
-            FillBar.sizeDelta = new Vector2((float)479 * progress, 56);
+            FillBar.sizeDelta = new Vector2(479 * progress, 56);
             yield return new WaitForSeconds(0.01f);
         }
 
