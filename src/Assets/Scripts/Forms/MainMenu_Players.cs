@@ -43,16 +43,16 @@ public class MainMenu_Players : MonoBehaviour
         {
             PlayersList[i].isOn = false;
 
-            Navigation navigation1 = PlayersList[i].navigation;
+            Navigation navigation = PlayersList[i].navigation;
             if (i < PlayersList.Count - 1)
             {
-                navigation1.selectOnDown = PlayersList[i + 1];
+                navigation.selectOnDown = PlayersList[i + 1];
             }
             else
             {
-                navigation1.selectOnDown = btOk;
+                navigation.selectOnDown = btOk;
             }
-            PlayersList[i].navigation = navigation1;
+            PlayersList[i].navigation = navigation;
         }
 
         foreach (Player player in Main.main.SaveData.playerList)
@@ -60,7 +60,7 @@ public class MainMenu_Players : MonoBehaviour
             Transform t = PlayersList[j].transform;
             if (t)
             {
-                ((TMPro.TMP_Text)t.transform.Find("PlayerName").GetComponent<TMPro.TextMeshProUGUI>()).text = " " + player.SaveData.Name + " ";
+                t.transform.Find("PlayerName").GetComponent<TMPro.TextMeshProUGUI>().text = " " + player.SaveData.Name + " ";
 
                 if (Main.main.Player != null)
                 {
