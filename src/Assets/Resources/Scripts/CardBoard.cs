@@ -281,32 +281,32 @@ public class CardBoard : MonoBehaviour
             }
         }
 
-        var t = "";
+        var subLevel = "";
         LevelA = LevelB = LevelC = LevelD = LevelE = new CardBoardSave();
 
         while (true)
         {
             
-            var path2 = "";
+            var subLevelPath = "";
             if (levelEditor)
             {
-                path2 = Main.main.SaveFolder + "/levels/" + LevelName(_level) + t + ".txt";
+                subLevelPath = Main.main.SaveFolder + "/levels/" + LevelName(_level) + subLevel + ".txt";
             }
             else
             {
-                path2 = "Levels/" + LevelName(_level) + t;
+                subLevelPath = "Levels/" + LevelName(_level) + subLevel;
             }
 
             txt = null;
 
             if (levelEditor)
             {
-                if(!File.Exists(path2))
+                if(!File.Exists(subLevelPath))
                     break;
-                txt = File.ReadAllBytes(path2); 
+                txt = File.ReadAllBytes(subLevelPath); 
             }else
             {
-                var ResourceAsset = Resources.Load(path2, typeof(TextAsset)) as TextAsset;
+                var ResourceAsset = Resources.Load(subLevelPath, typeof(TextAsset)) as TextAsset;
                 if (!ResourceAsset)
                     break;
                 txt = ResourceAsset.bytes;
@@ -318,7 +318,7 @@ public class CardBoard : MonoBehaviour
                 if (json != "")
                 {
                     var level = JsonUtility.FromJson<CardBoardSave>(json);
-                    switch (t)
+                    switch (subLevel)
                     {
                         case "":
                             LevelA = level;
@@ -339,16 +339,16 @@ public class CardBoard : MonoBehaviour
                 }
             }
 
-            if (t == "")
-                t = "b";
-            else if (t == "b")
-                t = "c";
-            else if (t == "c")
-                t = "d";
-            else if (t == "d")
-                t = "e";
-            else if (t == "e")
-                t = "f";
+            if (subLevel == "")
+                subLevel = "b";
+            else if (subLevel == "b")
+                subLevel = "c";
+            else if (subLevel == "c")
+                subLevel = "d";
+            else if (subLevel == "d")
+                subLevel = "e";
+            else if (subLevel == "e")
+                subLevel = "f";
             else
                 break;
         }
