@@ -1102,7 +1102,7 @@ public class Card : MonoBehaviour
 		move = new Vector3 (move.x, move.y, move.z - 150f);
 		this.transform.localPosition = move;
 
-		this.transform.DOLocalMove (new Vector3(0, 0, (int)(-CardBoard.instance.DeckViradoGameObject.transform.childCount - 1)), 0.4f).SetEase (Ease.InOutSine).OnComplete (CardBoard.instance.UpdateDeckViradoZOrder);
+		this.transform.DOLocalMove (new Vector3(0, 0, -CardBoard.instance.DeckViradoGameObject.transform.childCount - 1), 0.4f).SetEase (Ease.InOutSine).OnComplete (CardBoard.instance.UpdateDeckViradoZOrder);
 
         if (FromTable) {
 			this.Base.transform.DORotate (new Vector3(0f, 0f, 360f), 0.3f, RotateMode.FastBeyond360).SetEase(Ease.OutBack);

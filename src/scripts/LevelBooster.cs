@@ -31,7 +31,7 @@ public class LevelBooster : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
 
 	public void UpdateBoosterInfo()
 	{
-		Animator = base.gameObject.GetComponent<Animator>();
+		Animator = gameObject.GetComponent<Animator>();
 
 		BoosterSave = Main.main.Player.SaveData.BoosterSave(SpecialCardConfig.CardType);
 

@@ -297,7 +297,7 @@ public class LevelBoosters : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
 
 		EsperandoFechar = false;
 
-		if((bool)ActiveBooster)
+		if(ActiveBooster)
 		{
 			ActiveBooster.UseInfoVisible = false;
 		}
@@ -315,7 +315,7 @@ public class LevelBoosters : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
 
 	public void UseBooster()
 	{
-		if((bool)ActiveBooster)
+		if(ActiveBooster)
 		{
 			ActiveBooster.BoosterSave.Qtde--;
 		}

@@ -64,7 +64,7 @@ public class CardBoardSave {
 		FazShuffle(resetDeck);
 		if (resetDeck) {
 			for(int _Num = 1; _Num <= 13; _Num++) {
-				for(Naipe _Naipe = Naipe.Club; (int)_Naipe <= (int)Naipe.Spade; _Naipe++) {
+				for(Naipe _Naipe = Naipe.Club; _Naipe <= Naipe.Spade; _Naipe++) {
 					bool _AlreadyHasCard = false;
 					foreach(Card _Card in CardBoard.instance.Mesa) {
 						if (_Card.CardNumber == _Num && _Card.CardSuit == _Naipe) {
