@@ -191,10 +191,9 @@ public class LevelHelp : MonoBehaviour {
 			}
 
 			fire.BringToFrontLayer();
-			foreach (var pat in fire.GetComponentsInChildren<ParticleSystem>()) {
-				var x = (Component)pat;
-				x.GetComponent<Renderer>().sortingLayerName = "CanvasMain";
-				x.GetComponent<Renderer>().sortingOrder = 500;
+			foreach (var particle in fire.GetComponentsInChildren<ParticleSystem>()) {
+				particle.GetComponent<Renderer>().sortingLayerName = "CanvasMain";
+				particle.GetComponent<Renderer>().sortingOrder = 500;
 			}
 
 			fire.FireAnimation.GetComponent<ParticleSystem>().Clear(true);
@@ -205,10 +204,9 @@ public class LevelHelp : MonoBehaviour {
 					c.MoveBackToDefaultLayer();
 				}
 				fire.MoveBackToDefaultLayer();
-				foreach (var pat in fire.GetComponentsInChildren<ParticleSystem>()) {
-					var x = (Component)pat;
-					x.GetComponent<Renderer>().sortingLayerName = "Default";
-					x.GetComponent<Renderer>().sortingOrder = 0;
+				foreach (var particle in fire.GetComponentsInChildren<ParticleSystem>()) {
+					particle.GetComponent<Renderer>().sortingLayerName = "Default";
+					particle.GetComponent<Renderer>().sortingOrder = 0;
 				}
 			};
 		}
