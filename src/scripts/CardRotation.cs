@@ -1145,8 +1145,8 @@ public class Card : MonoBehaviour
 
             PoolManager.Pools[nameof(Pools.level)].Spawn("water_dust", transform.position, Quaternion.identity);
 
-			foreach (Card water in CardBoard.instance.Stats.FireCards) {
-				StartCoroutine (water.KillFire (UnityEngine.Random.Range (0.25f, 0.8f)));
+			foreach (Card fireCard in CardBoard.instance.Stats.FireCards) {
+				StartCoroutine (fireCard.KillFire (UnityEngine.Random.Range (0.25f, 0.8f)));
 			}
 		}
 	}
