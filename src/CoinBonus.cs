@@ -30,10 +30,10 @@ public class CoinBonus : MonoBehaviour
 	public static void Spawn(int value, Vector3 pos)
 	{
 		float delay = 0;
-		for (int num = 1; num <= 5; num++)
+		for (int coin = 1; coin <= 5; coin++)
 		{
 			Transform transform = PoolManager.Pools ["level"].Spawn ("CoinBonus", pos, Quaternion.identity);
-			transform.GetComponent<CoinBonus>().Play(value / 5 + (num == 1 ? value % 5 : 0), delay);
+			transform.GetComponent<CoinBonus>().Play(value / 5 + (coin == 1 ? value % 5 : 0), delay);
 			delay += 0.2f;
 		}
 	}
