@@ -21,6 +21,5 @@ public enum CardType
     Tesla,
     Key,
     Hammer,
-    Cima = Card,
     Normal = Card
 }

@@ -155,7 +155,7 @@ public class LevelBoosters : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
 
 				foreach(Card card in CardBoard.instance.Mesa)
 				{
-					if(card.Info.CardType == CardType.Cima || card.Info.IsPowerUp)
+					if(card.Info.CardType == CardType.Card || card.Info.IsPowerUp)
 					{
 						if(card.Info.Flipped)
 						{
@@ -187,7 +187,7 @@ public class LevelBoosters : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
 			case CardType.ColorSwitch:
 				foreach(Card card in CardBoard.instance.Mesa)
 				{
-					if(card.Info.CardType == CardType.Cima && card.Info.Obstacle == "")
+					if(card.Info.CardType == CardType.Card && card.Info.Obstacle == "")
 					{
 						CardsBoosterWillAffect.Add(card);
 					}
@@ -199,7 +199,7 @@ public class LevelBoosters : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
 
 				foreach(Card card in CardBoard.instance.Mesa)
 				{
-					if(card.Info.CardType == CardType.Cima)
+					if(card.Info.CardType == CardType.Card)
 					{
 						if(card.Info.Flipped)
 						{
