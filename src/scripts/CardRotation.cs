@@ -1117,16 +1117,16 @@ public class Card : MonoBehaviour
 		if (!FromTable) {
 			if (Main.main.Player.SaveData.ActiveLevel == 1) {
 				if (CardBoard.instance.DeckVirado.Count > 1) {
-					Naipe temp = Naipe.Club;
+					Naipe naipe = Naipe.Club;
 					int rnd = UnityEngine.Random.Range (1, 5);
 					if (rnd == 2)
-						temp = Naipe.Diamond;
+						naipe = Naipe.Diamond;
 					if (rnd == 3)
-						temp = Naipe.Heart;
+						naipe = Naipe.Heart;
 					if (rnd == 4)
-						temp = Naipe.Spade;
+						naipe = Naipe.Spade;
 
-					CardBoard.instance.AddCard (CardPosition.Deck, CardType.Card, UnityEngine.Random.Range (1, 14), temp, false);
+					CardBoard.instance.AddCard (CardPosition.Deck, CardType.Card, UnityEngine.Random.Range (1, 14), naipe, false);
 					GameUtils.Swap<Card> (CardBoard.instance.Deck, 0, CardBoard.instance.Deck.Count-1);
 					CardBoard.instance.AlignCardsDeck (false);
 				}
@@ -1464,17 +1464,17 @@ public class Card : MonoBehaviour
     }
     public void ChangeRandomToAnotherCard()
     {
-        Naipe temp = Naipe.Club;
+        Naipe naipe = Naipe.Club;
         var rnd = UnityEngine.Random.Range(1, 5);
 
         if (rnd == 2)
-            temp = Naipe.Diamond;
+            naipe = Naipe.Diamond;
         if (rnd == 3)
-            temp = Naipe.Heart;
+            naipe = Naipe.Heart;
         if (rnd == 4)
-            temp = Naipe.Spade;
+            naipe = Naipe.Spade;
 
-        Info.CardSuit = temp;
+        Info.CardSuit = naipe;
         Info.CardNumber = UnityEngine.Random.Range(1, 14);
 
         AdjustCardSprite();
