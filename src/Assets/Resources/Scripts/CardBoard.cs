@@ -198,9 +198,9 @@ public class CardBoard : MonoBehaviour
             Config.TotalCards += el.Cards;
 
 
-        var l = instance.Level;
+        var level = instance.Level;
         var _path = Main.main.SaveFolder + "/levels/" +
-                    (l < 10 ? "00" + l : (l < 100 ? "0" + l : l.ToString())) + ".cfg.txt";
+                    (level < 10 ? "00" + level : (level < 100 ? "0" + level : level.ToString())) + ".cfg.txt";
         var json = JsonUtility.ToJson(Config);
         if (json != "")
         {
@@ -212,7 +212,7 @@ public class CardBoard : MonoBehaviour
         save.GetSaveData();
 
         _path = Main.main.SaveFolder + "/levels/" +
-                (l < 10 ? "00" + l : (l < 100 ? "0" + l : l.ToString())) + instance.SubLevel + ".txt";
+                (level < 10 ? "00" + level : (level < 100 ? "0" + level : level.ToString())) + instance.SubLevel + ".txt";
         json = JsonUtility.ToJson(save);
         if (json != "")
         {
