@@ -55,7 +55,7 @@ public class CardChar : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
 	public void UpdateCanDrag()
 	{
 		CanDrag = !IsOnSomeCard;
-		Char.color = Char.color = Locked ? new Color(0.38f, 0.38f, 0.38f, 0.15f) : !CanDrag ? new Color(0.2f, 0.2f, 0.2f, 0.5f) : Color.white;
+		Char.color = Locked ? new Color(0.38f, 0.38f, 0.38f, 0.15f) : !CanDrag ? new Color(0.2f, 0.2f, 0.2f, 0.5f) : Color.white;
 		transform.SetParent(CanDrag ? formCustomizeDeck.Instance.CardsEnabled : formCustomizeDeck.Instance.CardsDisabled);
 		gameObject.SetActive(CanDrag);
 	}
