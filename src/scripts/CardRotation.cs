@@ -1102,7 +1102,7 @@ public class Card : MonoBehaviour
 		move = new Vector3 (move.x, move.y, move.z - 150f);
 		this.transform.localPosition = move;
 
-		this.transform.DOLocalMove (new Vector3(0, 0, (int)(-CardBoard.instance.DeckViradoGameObject.transform.childCount - 1)), 0.4f).SetEase (Ease.InOutSine).OnComplete (CardBoard.instance.UpdateDeckViradoZOrder);
+		this.transform.DOLocalMove (new Vector3(0, 0, -CardBoard.instance.DeckViradoGameObject.transform.childCount - 1), 0.4f).SetEase (Ease.InOutSine).OnComplete (CardBoard.instance.UpdateDeckViradoZOrder);
 
         if (FromTable) {
 			this.Base.transform.DORotate (new Vector3(0f, 0f, 360f), 0.3f, RotateMode.FastBeyond360).SetEase(Ease.OutBack);
@@ -1117,16 +1117,16 @@ public class Card : MonoBehaviour
 		if (!FromTable) {
 			if (Main.main.Player.SaveData.ActiveLevel == 1) {
 				if (CardBoard.instance.DeckVirado.Count > 1) {
-					Naipe temp = Naipe.Club;
+					Naipe naipe = Naipe.Club;
 					int rnd = UnityEngine.Random.Range (1, 5);
 					if (rnd == 2)
-						temp = Naipe.Diamond;
+						naipe = Naipe.Diamond;
 					if (rnd == 3)
-						temp = Naipe.Heart;
+						naipe = Naipe.Heart;
 					if (rnd == 4)
-						temp = Naipe.Spade;
+						naipe = Naipe.Spade;
 
-					CardBoard.instance.AddCard (CardPosition.Deck, CardType.Card, UnityEngine.Random.Range (1, 14), temp, false);
+					CardBoard.instance.AddCard (CardPosition.Deck, CardType.Card, UnityEngine.Random.Range (1, 14), naipe, false);
 					GameUtils.Swap<Card> (CardBoard.instance.Deck, 0, CardBoard.instance.Deck.Count-1);
 					CardBoard.instance.AlignCardsDeck (false);
 				}
@@ -1145,8 +1145,8 @@ public class Card : MonoBehaviour
 
             PoolManager.Pools[nameof(Pools.level)].Spawn("water_dust", transform.position, Quaternion.identity);
 
-			foreach (Card water in CardBoard.instance.Stats.FireCards) {
-				StartCoroutine (water.KillFire (UnityEngine.Random.Range (0.25f, 0.8f)));
+			foreach (Card fireCard in CardBoard.instance.Stats.FireCards) {
+				StartCoroutine (fireCard.KillFire (UnityEngine.Random.Range (0.25f, 0.8f)));
 			}
 		}
 	}
@@ -1464,17 +1464,17 @@ public class Card : MonoBehaviour
     }
     public void ChangeRandomToAnotherCard()
     {
-        Naipe temp = Naipe.Club;
+        Naipe naipe = Naipe.Club;
         var rnd = UnityEngine.Random.Range(1, 5);
 
         if (rnd == 2)
-            temp = Naipe.Diamond;
+            naipe = Naipe.Diamond;
         if (rnd == 3)
-            temp = Naipe.Heart;
+            naipe = Naipe.Heart;
         if (rnd == 4)
-            temp = Naipe.Spade;
+            naipe = Naipe.Spade;
 
-        Info.CardSuit = temp;
+        Info.CardSuit = naipe;
         Info.CardNumber = UnityEngine.Random.Range(1, 14);
 
         AdjustCardSprite();
