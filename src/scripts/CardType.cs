@@ -20,6 +20,5 @@ public enum CardType
     RocketDown,
     Tesla,
     Key,
-    Hammer,
-    Normal = Card
+    Hammer
 }

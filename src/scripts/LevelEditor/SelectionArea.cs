@@ -452,7 +452,7 @@ public class SelectionArea : MonoBehaviour
         {
             var card = CardsInSelection[i];
 
-            if (card.Info.CardType == CardType.Normal)
+            if (card.Info.CardType == CardType.Card)
             {
                 card.Obstacle = "";
                 card.MoveBackToDeck();

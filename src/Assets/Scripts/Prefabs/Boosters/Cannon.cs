@@ -18,7 +18,7 @@ public class Cannon : MonoBehaviour
         {
             foreach (Card card in CardBoard.instance.Mesa)
             {
-                if (card.Info.CardType != CardType.Normal) continue;
+                if (card.Info.CardType != CardType.Card) continue;
                 if (!card.Info.Flipped) continue;
                 if (card.Info.Obstacle != "" && card.Info.Obstacle != "water") continue;
                 if (card.HasCardOnTop) continue;
